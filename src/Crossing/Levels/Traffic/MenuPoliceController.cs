@@ -1,0 +1,55 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+using FullInspector;
+
+namespace Crossing.Levels.Traffic
+{
+    /// <summary>
+    /// Spawns police from every spawner in the scene when a car is damaged, up to Limit.
+    /// </summary>
+    public class MenuPoliceController : BaseBehavior
+    {
+        public static MenuPoliceController Instance;
+
+        public int Limit;
+
+        List<PoliceSpawner> policeSpawners = new List<PoliceSpawner>();
+        List<GameObject> spawns = new List<GameObject>();
+
+        protected override void Awake()
+        {
+            base.Awake();
+
+            Instance = this;
+        }
+
+        void Start()
+        {
+            policeSpawners.AddRange(FindObjectsOfType<PoliceSpawner>());
+        }
+
+        public void Spawn()
+        {
+            // The limit is checked only once per call, so one call can go over Limit by up to the
+            // spawner count.
+            if (spawns.Count >= Limit)
+                return;
+            
+            foreach (PoliceSpawner spawner in policeSpawners)
+            {
+                GameObject spawn = spawner.Spawn();
+                // Spawned objects stay in the list after they are destroyed, so the count never
+                // drops.
+                spawns.Add(spawn);
+            }
+        }
+
+        void OnDestroy()
+        {
+            // Only clear the static when it still points to this instance.
+            if (Instance == this)
+                Instance = null;
+        }
+    }
+}

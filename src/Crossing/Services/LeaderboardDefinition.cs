@@ -1,0 +1,11 @@
+using System;
+using FullInspector;
+
+namespace Crossing.Services
+{
+	[Serializable]
+	public class LeaderboardDefinition
+	{
+		public string Title;
+	}
+}

@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class LeaderboardServices : MonoBehaviour
+{
+	void Start()
+	{
+
+	}
+
+	void Update()
+	{
+
+	}
+}
