@@ -59,7 +59,7 @@ namespace Crossing
             {
                 // Mobile defaults to accelerometer input with simple controls; other platforms
                 // default to keyboard and mouse.
-                InputType = Application.isMobilePlatform ? InputType.Accelerometer : InputType.KeyboardAndMouse;
+                InputType = Application.isMobilePlatform ? InputType.Gyro : InputType.Keys;
                 SimpleControls = Application.isMobilePlatform;
                 Everyplay = true;
                 Antialiasing = true;

@@ -3,8 +3,6 @@ namespace Crossing.Interface
     using UnityEngine;
     using UnityEngine.EventSystems;
 
-    using gw.Sound;
-    using gw.Localization;
     using cydarel.Interface.Buttons;
 
     /// <summary>

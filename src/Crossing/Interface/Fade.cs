@@ -5,7 +5,7 @@ namespace Crossing.Interface
     using UnityEngine;
     using UnityEngine.UI;
 
-    using gw.Promises;
+    using cydarel.Promises;
     using cydarel.Tweening;
 
     /// <summary>

@@ -5,13 +5,9 @@ namespace Crossing.Interface
     using UnityEngine;
     using cydarel.Interface;
     using cydarel.Tweening;
-    using gw.Localization;
-    using gw.StateManagement;
-    using gw.Promises;
+    using cydarel.Promises;
     using Crossing.Levels;
     using Crossing.Services;
-    using Crossing.Loader;
-    using Crossing.Uploader;
 
     public class GameMenu : Menu
     {
@@ -55,7 +51,7 @@ namespace Crossing.Interface
         /// </summary>
         public GameOverScreen GameOver(string reason)
         {
-            StateManager.Instance.Change(Contexts.StateManagement.State.LevelOver);
+            StateManager.Instance.Change(State.LevelOver);
             GameOverScreen gameOverScreen = ChangeScreen<GameOverScreen>(true) as GameOverScreen;
             if (gameOverScreen) { gameOverScreen.Reason = reason; }
 

@@ -1,5 +1,5 @@
 using FullInspector;
-using gw.Utilities;
+using cydarel.Utilities;
 using Crossing.Interface.Modal;
 using Crossing.Levels;
 using System.Collections;

@@ -1,6 +1,6 @@
 using FullInspector;
 
-using gw.Utilities;
+using cydarel.Utilities;
 
 
 using UnityEngine;

@@ -1,6 +1,6 @@
 using FullInspector;
 using FullSerializer;
-using gw.Promises;
+using cydarel.Promises;
 using PlayFab;
 using PlayFab.ClientModels;
 using System.Collections.Generic;

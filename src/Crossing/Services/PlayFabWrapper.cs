@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using gw.Promises;
+using cydarel.Promises;
 using PlayFab;
 using PlayFab.ClientModels;
 

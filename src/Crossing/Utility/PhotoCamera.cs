@@ -1,5 +1,4 @@
 using Crossing.Levels;
-using Crossing.Lights;
 using UnityEngine;
 using System.Collections;
 

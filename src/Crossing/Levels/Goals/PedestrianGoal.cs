@@ -2,7 +2,7 @@ using UnityEngine;
 using Crossing.Levels.Pedestrians;
 using Crossing.Effects;
 using Crossing.Levels.Traffic;
-using TimeManager = Crossing.Levels.TimeManager;
+using TimeManager = Crossing.TimeManager;
 using PhotoAlbum = Crossing.Utility.PhotoAlbum;
 
 namespace Crossing.Levels.Goals

@@ -2,7 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 using Crossing.Effects;
 using Crossing.Levels.Traffic;
-using gw.Promises;
+using cydarel.Promises;
 using RootMotion.FinalIK;
 using UnityEngine;
 using Random = UnityEngine.Random;

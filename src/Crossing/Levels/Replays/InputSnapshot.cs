@@ -1,5 +1,4 @@
 using Crossing.Levels.Replays;
-using gw.Common;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 

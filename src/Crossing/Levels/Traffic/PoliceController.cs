@@ -1,5 +1,5 @@
 using FullInspector;
-using gw.Utilities;
+using cydarel.Utilities;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

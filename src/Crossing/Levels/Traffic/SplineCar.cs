@@ -2,7 +2,7 @@ using FluffyUnderware.Curvy;
 using System.Collections.Generic;
 using UnityEngine;
 using FullInspector;
-using gw.Utilities;
+using cydarel.Utilities;
 using Crossing.Levels.Traffic.Splines;
 
 namespace Crossing.Levels.Traffic

@@ -1,6 +1,6 @@
 using FullInspector;
 using FluffyUnderware.Curvy;
-using gw.Utilities;
+using cydarel.Utilities;
 using System.Collections.Generic;
 using UnityEngine;
 

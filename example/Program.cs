@@ -1,0 +1,59 @@
+using System;
+using System.Globalization;
+using Crossing;
+using UnityEngine;
+
+namespace Example
+{
+    /// <summary>
+    /// Starts the game and reads one command a line from standard input; see the README.
+    /// </summary>
+    public static class Program
+    {
+        public static int Main()
+        {
+            Game.Start();
+            StateManager.Instance.OnChange.AddListener((from, to) => Console.WriteLine("State: " + from + " -> " + to));
+            Game.Frames(1);
+            string line;
+            while ((line = Console.ReadLine()) != null)
+            {
+                var words = line.Trim().Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
+                if (words.Length == 0 || words[0].StartsWith("#")) continue;
+                if (words[0] == "quit") return 0;
+                try
+                {
+                    Run(words);
+                }
+                catch (Exception e)
+                {
+                    Console.WriteLine("! " + e.Message);
+                }
+            }
+            // With no input left it runs a little and exits.
+            Game.Frames(60);
+            return 0;
+        }
+
+        static void Run(string[] w)
+        {
+            switch (w[0])
+            {
+                case "frames":
+                    Game.Frames(w.Length > 1 ? int.Parse(w[1]) : 1);
+                    break;
+                case "axis":
+                    Input.SetAxis(w[1], float.Parse(w[2], CultureInfo.InvariantCulture));
+                    Game.Frames(1);
+                    break;
+                case "key":
+                    Input.SetKey((KeyCode)Enum.Parse(typeof(KeyCode), w[1], true), w.Length < 3 || w[2] != "up");
+                    Game.Frames(1);
+                    break;
+                default:
+                    Console.WriteLine("! unknown command: " + w[0]);
+                    break;
+            }
+        }
+    }
+}

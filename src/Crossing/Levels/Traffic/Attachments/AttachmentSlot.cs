@@ -1,0 +1,7 @@
+namespace Crossing.Levels.Traffic.Attachments
+{
+    public enum AttachmentSlot
+    {
+        Hat
+    }
+}

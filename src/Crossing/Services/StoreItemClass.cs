@@ -1,0 +1,7 @@
+namespace Crossing.Services
+{
+    public enum StoreItemClass
+    {
+        None
+    }
+}

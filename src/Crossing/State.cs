@@ -1,0 +1,10 @@
+namespace Crossing
+{
+    public enum State
+    {
+        Loading,
+        LevelIntro,
+        Level,
+        LevelOver
+    }
+}
