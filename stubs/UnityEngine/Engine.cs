@@ -31,7 +31,8 @@ namespace UnityEngine
         internal static int deferDepth;
         internal static int phase;
         internal const int UpdatePhase = 0, FixedPhase = 1, EndOfFramePhase = 2;
-        internal static event Action FixedStep;
+        /// <summary>Stand-ins that keep state of their own drop it here.</summary>
+        internal static event Action Resetting;
 
         static Engine() { Reset(); }
 
@@ -54,6 +55,7 @@ namespace UnityEngine
         /// <summary>Host: drops every object, scene, coroutine and input, and restarts time.</summary>
         public static void Reset()
         {
+            Resetting?.Invoke();
             foreach (var go in objects.ToArray())
                 if (go.transform.parent == null) DestroyNow(go);
             objects.Clear();
@@ -62,7 +64,7 @@ namespace UnityEngine
             scenes.Clear();
             sceneBuilders.Clear();
             SceneManagement.SceneManager.pending.Clear();
-            FixedStep = null;
+            Physics.Reset();
             deferDepth = 0;
             buildingAsset = false;
             ActiveScene = new SceneData("Untitled");
@@ -87,7 +89,7 @@ namespace UnityEngine
                 Time.inFixedStep = true;
                 StartPending();
                 Broadcast("FixedUpdate");
-                FixedStep?.Invoke();
+                Physics.Step();
                 Time.inFixedStep = false;
                 ResumeCoroutines();
             }

@@ -334,7 +334,7 @@ namespace Crossing.Services
 
 			promises.Add(inventoryPromise);
 
-			var storePromise = PlayFabWrapper.GetCatalogItems(null)
+			var storePromise = PlayFabWrapper.GetCatalogItems()
 				.Then(catalog =>
 			{
 				this.storeItems.Clear();

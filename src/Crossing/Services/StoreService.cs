@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using cydarel.Promises;
 using UnityEngine;
 
@@ -11,6 +12,10 @@ namespace Crossing.Services
     public interface IStoreService : IService
     {
         Promise RefreshStores();
+        List<StoreItem> GetStoreItems();
+        int GetCurrency();
+        Promise AddCoins(int amount);
+        Promise PurchaseItem(StoreItem item);
     }
 
     [Serializable]

@@ -24,10 +24,10 @@ namespace Crossing.Levels.Generators
         public SafeEvent<InfiniteLevelModule> OnDespawn = new SafeEvent<InfiniteLevelModule>();
         public SafeEvent<InfiniteLevelModule> OnSpawn = new SafeEvent<InfiniteLevelModule>();
 
-        public List<PowerupPlaceholder> PowerupPlaceholders = new List<PowerupPlaceholder>();
-        public List<PedestrianPlaceholder> PedestrianPlaceholders = new List<PedestrianPlaceholder>();
-        public List<PropPlaceholder> PropPlaceholders = new List<PropPlaceholder>();
-        public List<CarPlaceholder> CarPlaceholders = new List<CarPlaceholder>();
+        public List<Placeholders.PowerupPlaceholder> PowerupPlaceholders = new List<Placeholders.PowerupPlaceholder>();
+        public List<Placeholders.PedestrianPlaceholder> PedestrianPlaceholders = new List<Placeholders.PedestrianPlaceholder>();
+        public List<Placeholders.PropPlaceholder> PropPlaceholders = new List<Placeholders.PropPlaceholder>();
+        public List<Placeholders.CarPlaceholder> CarPlaceholders = new List<Placeholders.CarPlaceholder>();
         public List<GoalPlaceholder> GoalPlaceholders = new List<GoalPlaceholder>();
 
         /// <summary>

@@ -1,0 +1,68 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace cydarel.Tweening
+{
+	/// <summary>
+	/// Moves the properties of its config on one target from their values at the tween's start to
+	/// their end values, along the config's ease.
+	/// </summary>
+	public class GoTween : AbstractGoTween
+	{
+		private readonly GoEaseType easeType;
+		private Dictionary<AbstractTweenProperty, object> startValues;
+		internal readonly List<AbstractTweenProperty> properties;
+
+		public object target { get; private set; }
+
+		public GoTween(object target, float duration, GoTweenConfig config, Action<AbstractGoTween> onComplete = null)
+		{
+			config = config ?? new GoTweenConfig();
+			this.target = target;
+			this.duration = duration;
+			delay = config.delay;
+			easeType = config.easeType;
+			updateType = config.propertyUpdateType;
+			properties = new List<AbstractTweenProperty>(config.tweenProperties);
+			setOnCompleteHandler(onComplete);
+		}
+
+		internal override void goTo(float time)
+		{
+			var unityObject = target as UnityEngine.Object;
+			if (target == null || (!ReferenceEquals(unityObject, null) && unityObject == null))
+			{
+				destroy();
+				return;
+			}
+			if (startValues == null)
+			{
+				startValues = new Dictionary<AbstractTweenProperty, object>();
+				properties.ForEach(p => startValues[p] = p.read(target));
+			}
+			var eased = Ease(easeType, duration <= 0 ? 1f : Mathf.Clamp01(time / duration));
+			foreach (var property in properties.ToArray())
+			{
+				property.tick(target, startValues[property], eased);
+			}
+		}
+
+		internal static float Ease(GoEaseType type, float t)
+		{
+			switch (type)
+			{
+				case GoEaseType.SineIn: return 1f - Mathf.Cos(t * Mathf.PI / 2f);
+				case GoEaseType.SineOut: return Mathf.Sin(t * Mathf.PI / 2f);
+				case GoEaseType.SineInOut: return -(Mathf.Cos(Mathf.PI * t) - 1f) / 2f;
+				case GoEaseType.QuadIn: return t * t;
+				case GoEaseType.QuadOut: return 1f - (1f - t) * (1f - t);
+				case GoEaseType.QuadInOut: return t < 0.5f ? 2f * t * t : 1f - Mathf.Pow(-2f * t + 2f, 2f) / 2f;
+				case GoEaseType.CubicIn: return t * t * t;
+				case GoEaseType.CubicOut: return 1f - Mathf.Pow(1f - t, 3f);
+				case GoEaseType.CubicInOut: return t < 0.5f ? 4f * t * t * t : 1f - Mathf.Pow(-2f * t + 2f, 3f) / 2f;
+				default: return t;
+			}
+		}
+	}
+}

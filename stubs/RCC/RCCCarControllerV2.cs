@@ -1,0 +1,55 @@
+// Stand-in for the RCC car physics: plain. Each fixed step it turns gas, brake, handbrake and steering
+// into the Rigidbody's forward velocity and heading, and reports the speed in km/h.
+using UnityEngine;
+
+public class RCCCarControllerV2 : MonoBehaviour
+{
+    public Transform COM;
+    public GameObject chassis;
+    public float maxspeed = 160f;
+    public float steerAngle = 40f;
+    /// <summary>Seconds from standstill to top speed at full gas.</summary>
+    public float accelerationTime = 6f;
+    public float gasInput, brakeInput, steerInput, handbrakeInput;
+    public float speed;
+    public bool reversing;
+    public bool engineRunning = true;
+    public bool AIController, AutoReset, autoReverse, useDamage, repairNow;
+
+    Rigidbody body;
+
+    void Awake()
+    {
+        body = GetComponent<Rigidbody>();
+        if (COM == null) COM = transform;
+        if (chassis == null) chassis = gameObject;
+    }
+
+    void FixedUpdate()
+    {
+        repairNow = false;
+        if (body == null || body.isKinematic) return;
+        float dt = Time.fixedDeltaTime;
+        float top = maxspeed / 3.6f;
+        float accel = top / accelerationTime;
+        float v = Vector3.Dot(body.velocity, transform.forward);
+        float drive = engineRunning ? Mathf.Clamp01(gasInput) : 0f;
+        float brake = Mathf.Clamp01(brakeInput);
+        if (reversing)
+        {
+            v = Mathf.MoveTowards(v, -top * 0.3f * brake, accel * brake * dt);
+            v = Mathf.MoveTowards(v, 0f, accel * 2f * drive * dt);
+        }
+        else
+        {
+            v = Mathf.MoveTowards(v, top * drive, accel * drive * dt);
+            v = Mathf.MoveTowards(v, 0f, accel * 2f * brake * dt);
+        }
+        v = Mathf.MoveTowards(v, 0f, (accel * 3f * Mathf.Clamp01(handbrakeInput) + accel * 0.05f) * dt);
+        // Turning rate grows with speed up to a full steer of steerAngle degrees a second at 10 m/s.
+        float yaw = Mathf.Clamp(steerInput, -1f, 1f) * steerAngle * Mathf.Clamp(v / 10f, -1f, 1f) * dt;
+        body.MoveRotation(Quaternion.AngleAxis(yaw, Vector3.up) * body.rotation);
+        body.velocity = body.rotation * Vector3.forward * v + Vector3.up * body.velocity.y;
+        speed = Mathf.Abs(v) * 3.6f;
+    }
+}
