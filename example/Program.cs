@@ -50,6 +50,22 @@ namespace Example
                     Input.SetKey((KeyCode)Enum.Parse(typeof(KeyCode), w[1], true), w.Length < 3 || w[2] != "up");
                     Game.Frames(1);
                     break;
+                case "click":
+                    Ui.Click(w[1] + (w.Length > 2 ? " " + w[2] : ""));
+                    Game.Frames(1);
+                    break;
+                case "type":
+                    Ui.Type(w[1], w.Length > 2 ? w[2] : string.Empty);
+                    Game.Frames(1);
+                    break;
+                case "press":
+                case "release":
+                    Ui.Press(w[1], w[0] == "press");
+                    Game.Frames(1);
+                    break;
+                case "show":
+                    Console.WriteLine(Ui.Show());
+                    break;
                 default:
                     Console.WriteLine("! unknown command: " + w[0]);
                     break;

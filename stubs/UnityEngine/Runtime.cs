@@ -19,7 +19,9 @@ namespace UnityEngine
         internal static float levelLoadTime;
         public static int frameCount { get; private set; }
         public static float timeScale { get; set; } = 1f;
-        public static float fixedDeltaTime { get; set; } = 0.02f;
+        static float fixedStep = 0.02f;
+        /// <summary>Never below 0.0001 s, as the engine clamps it.</summary>
+        public static float fixedDeltaTime { get { return fixedStep; } set { fixedStep = Mathf.Max(value, 0.0001f); } }
         public static float deltaTime { get { return inFixedStep ? fixedDeltaTime : scaledDelta; } }
         public static float unscaledDeltaTime { get { return unscaledDelta; } }
 

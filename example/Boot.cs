@@ -1,0 +1,251 @@
+using System.Collections.Generic;
+using Crossing;
+using Crossing.Cameras;
+using Crossing.Effects;
+using Crossing.Interface;
+using Crossing.Interface.Social;
+using Crossing.Levels;
+using Crossing.Levels.Setup;
+using Crossing.Services;
+using Crossing.Utility;
+using Crossing.Utility.Pools;
+using cydarel;
+using cydarel.Interface;
+using cydarel.Interface.Toggles;
+using cydarel.Tweening;
+using FullInspector;
+using PlayFab;
+using PlayFab.ClientModels;
+using UnityEngine;
+using UnityEngine.Audio;
+using UnityEngine.UI;
+using UnityStandardAssets.CinematicEffects;
+
+namespace Example
+{
+    /// <summary>
+    /// The boot scene: camera rig, managers, services and menus, made from the real classes.
+    /// </summary>
+    public static class Boot
+    {
+        public static readonly AudioMixer Mixer = new AudioMixer { name = "Master" };
+
+        public static void Build()
+        {
+            Camera();
+            Managers();
+            Services();
+            Menus();
+        }
+
+        static SharedInstance<T> Shared<T>(T value)
+        {
+            var shared = ScriptableObject.CreateInstance<SharedInstance<T>>();
+            shared.Instance = value;
+            return shared;
+        }
+
+        static AudioClip Clip(string name, float seconds)
+        {
+            return AudioClip.Create(name, (int)(seconds * 44100), 1, 44100, false);
+        }
+
+        static void Camera()
+        {
+            var rig = new GameObject("Main Camera") { tag = "MainCamera" };
+            rig.AddComponent<Camera>();
+            rig.AddComponent<AntiAliasing>();
+            rig.AddComponent<AmbientOcclusion>();
+            rig.AddComponent<DepthOfField>();
+            rig.AddComponent<MotionBlur>();
+            var crossingCamera = rig.AddComponent<CrossingCamera>();
+            crossingCamera.DefaultLookInterpolation = 0.1f;
+            crossingCamera.DefaultMoveInterpolation = 0.1f;
+            crossingCamera.DefaultFovInterpolation = 0.1f;
+            var ui = new GameObject("UI Camera").AddComponent<Camera>();
+            ui.transform.SetParent(rig.transform, false);
+            crossingCamera.UICamera = ui;
+
+            // A fixed position for each menu screen, looking at the showroom.
+            var positions = new GameObject("Camera Positions").transform;
+            var screens = new[] { typeof(MainScreen), typeof(LevelsScreen), typeof(ChooseCarScreen), typeof(ChooseAttachmentScreen), typeof(ProfileScreen), typeof(SettingsScreen) };
+            for (int i = 0; i < screens.Length; i++)
+            {
+                var position = new GameObject(screens[i].Name).AddComponent<CameraPosition>();
+                position.transform.SetParent(positions, false);
+                position.transform.position = new Vector3(6f + i, 3f, -6f);
+                position.transform.rotation = Quaternion.LookRotation(-position.transform.position);
+                position.Name = screens[i].Name;
+                position.FixedPosition = position.FixedRotation = true;
+                position.Default = i == 0;
+                position.Index = i;
+            }
+            // In game: groups that follow the player car.
+            var groups = new[]
+            {
+                CameraPosition.CameraPositionGroup.CarIngame, CameraPosition.CameraPositionGroup.CarSlomo,
+                CameraPosition.CameraPositionGroup.CarPaused, CameraPosition.CameraPositionGroup.CarDead
+            };
+            for (int i = 0; i < groups.Length; i++)
+            {
+                var position = new GameObject(groups[i].ToString()).AddComponent<CameraPosition>();
+                position.transform.SetParent(positions, false);
+                position.Name = groups[i].ToString();
+                position.Group = groups[i];
+                position.RelativeOffset = new Vector3(0f, 3f + i, -8f - 2f * i);
+                position.RelativeLookAtOffset = new Vector3(0f, 1f, 2f);
+                position.MoveInterpolation = position.LookInterpolation = 0.05f;
+                position.Index = 10 + i;
+            }
+        }
+
+        static void Managers()
+        {
+            var managers = new GameObject("Managers");
+            managers.AddComponent<StateManager>();
+            managers.AddComponent<Settings>();
+            managers.AddComponent<LocalStore>().Version = "1";
+            var time = managers.AddComponent<TimeManager>();
+            time.ChangeSpeed = 0.1f;
+            time.PhysicsFactor = 0.02f;
+            time.MinimumTimeScale = 0.0001f;
+            managers.AddComponent<InputWrapper>();
+            managers.AddComponent<LevelConfigurator>();
+            managers.AddComponent<PartRepository>();
+            managers.AddComponent<FastPoolManager>();
+            managers.AddComponent<LevelScore>();
+
+            var music = new GameObject("Music");
+            music.AddComponent<AudioSource>().outputAudioMixerGroup = new AudioMixerGroup { name = "Music", audioMixer = Mixer };
+            var player = music.AddComponent<MusicPlayer>();
+            player.StartingSong = Clip("Theme", 90f);
+            player.Playlist = new List<AudioClip> { player.StartingSong, Clip("Chase", 120f) };
+
+            var levels = new GameObject("Levels").AddComponent<LevelParent>();
+            levels.MenuLevel = Shared(new LevelInfo { SceneName = Scenes.Menu, LevelName = "Menu" });
+            levels.MinLoadingTime = 0.5f;
+            foreach (var level in Scenes.Levels)
+                levels.Levels.Add(Shared(level));
+            levels.MainLevel = levels.Levels[0];
+
+            var album = new GameObject("Photo Album").AddComponent<PhotoAlbum>();
+            album.Size = 32;
+        }
+
+        static void Services()
+        {
+            PlayFabServer.SetTitleData("motd", "Welcome to the city. Drive safe, or don't.");
+            PlayFabServer.SetTitleData("linkButtonTitle", "More games");
+            PlayFabServer.SetTitleData("linkButtonUrl", "http://game.example/more");
+
+            var manager = new GameObject("Services").AddComponent<ServiceManager>();
+            manager.LeaderboardDefinitions[LeaderboardName.Score] = new LeaderboardDefinition { Title = "Top scores" };
+            manager.LeaderboardDefinitions[LeaderboardName.TotalDistance] = new LeaderboardDefinition { Title = "Total distance" };
+            var playFab = new GameObject("PlayFab").AddComponent<PlayFabService>();
+            playFab.transform.SetParent(manager.transform, false);
+            playFab.DefaultCurrencyName = "CO";
+            Game.Set(playFab, "LeaderboardMapping", new Dictionary<LeaderboardName, string>
+            {
+                { LeaderboardName.Score, "score" },
+                { LeaderboardName.TotalDistance, "total_distance" }
+            });
+            Game.Set(playFab, "ItemClassMapping", new Dictionary<string, StoreItemClass> { { "hat", StoreItemClass.None } });
+        }
+
+        static void Menus()
+        {
+            var canvas = new GameObject("Canvas", typeof(RectTransform)).AddComponent<Canvas>();
+            var fade = Ui.Node("Fade", canvas.transform, false);
+            fade.AddComponent<Image>().color = Color.black;
+            var fader = fade.AddComponent<Fade>();
+            fader.StartFaded = true;
+            fader.FadeInDuration = fader.FadeOutDuration = 0.3f;
+
+            var menu = Ui.Node("Game Menu", canvas.transform, false).AddComponent<GameMenu>();
+            var loading = Ui.Screen<Crossing.Interface.LoadingScreen>();
+            loading.NextScreen = "MainScreen";
+            var main = Ui.Screen<MainScreen>();
+            // In the scene, this button's click opens the settings screen.
+            Ui.Button(main.transform, true, "SettingsButton", "Settings").gameObject.AddComponent<OpenSettings>();
+            var levels = Ui.Screen<LevelsScreen>();
+            levels.LevelsList.Parent = Ui.Node("Levels", levels.transform, true).transform;
+            var levelButton = Ui.Node("Level", null, true).AddComponent<LevelPhotoButton>();
+            levelButton.gameObject.AddComponent<Button>();
+            levels.LevelsList.Prefab = Ui.Wire(levelButton, true).gameObject;
+
+            var settings = Ui.Screen<SettingsScreen>();
+            SoundToggle(settings.transform, "Music", "music", "MusicVolume");
+            SoundToggle(settings.transform, "Sounds", "sounds", "SoundsVolume");
+
+            menu.Screens = new List<MenuScreen>
+            {
+                loading, main, levels, Ui.Screen<ChooseCarScreen>(), Ui.Screen<ChooseAttachmentScreen>(),
+                Ui.Screen<IntroScreen>(), GameScreenPrefab(), Ui.Screen<PauseScreen>(), Ui.Screen<GameOverScreen>(),
+                LeaderboardScreenPrefab(), Ui.Screen<ShareScreen>(), Ui.Screen<ProfileScreen>(), settings
+            };
+            menu.StartingScreen = loading;
+
+            var social = Ui.Node("Social Menu", canvas.transform, false).AddComponent<SocialMenu>();
+            var socialMain = Ui.Screen<SocialMainScreen>();
+            socialMain.DefaultCurrencyText = "0";
+            social.Screens = new List<MenuScreen> { socialMain, Ui.Screen<SocialGameScreen>() };
+            social.StartingScreen = socialMain;
+        }
+
+        /// <summary>The settings button's click as the scene wires it.</summary>
+        class OpenSettings : MonoBehaviour
+        {
+            void Awake()
+            {
+                GetComponent<Button>().onClick.AddListener(() => GameMenu.Instance.ChangeScreen<SettingsScreen>(true));
+            }
+        }
+
+        /// <summary>A toggle that mutes a mixer group, remembered in PlayerPrefs, and clicks as it turns.</summary>
+        static void SoundToggle(Transform screen, string name, string key, string parameter)
+        {
+            var toggle = Ui.Node(name, screen, true);
+            toggle.AddComponent<Toggle>().isOn = true;
+            var mixer = toggle.AddComponent<ToogleMixerParameterAction>();
+            mixer.Mixer = Mixer;
+            mixer.ParameterName = parameter;
+            mixer.ParameterEnabledValue = 0f;
+            mixer.ParameterDisabledValue = -80f;
+            mixer.Persistent = true;
+            mixer.PlayerPrefsKey = key;
+            var click = toggle.AddComponent<PlaySoundToggle>();
+            click.OnClip = Clip("On", 0.2f);
+            click.OffClip = Clip("Off", 0.2f);
+        }
+
+        static GameScreen GameScreenPrefab()
+        {
+            var game = Ui.Screen<GameScreen>();
+            game.TotalScoreCountSpeed = 10f;
+            game.ScoreAddOffset = game.CoinAddOffset = 1.5f;
+            game.StarActiveTween = new GoTweenSetup { Duration = 0.3f, Config = new GoTweenConfig().colorProp("color", Color.yellow, false) };
+            game.NavigationArrows = new Crossing.Interface.Navigation.NavigationArrow[0];
+            var controls = Ui.Node("Controls", game.transform, true).AddComponent<Menu>();
+            controls.Screens = new List<MenuScreen>();
+            foreach (var name in System.Enum.GetNames(typeof(InputType)))
+                controls.Screens.Add(Ui.Screen<MenuScreen>(null, name));
+            controls.Screens.Add(Ui.Screen<MenuScreen>(null, "Empty"));
+            controls.StartingScreen = controls.Screens[controls.Screens.Count - 1];
+            game.ControlsMenu = controls;
+            return game;
+        }
+
+        static LeaderboardScreen LeaderboardScreenPrefab()
+        {
+            var screen = Ui.Screen<LeaderboardScreen>();
+            var board = Ui.Node("Leaderboard", null, true).AddComponent<Leaderboard>();
+            Ui.Wire(board, true);
+            var item = Ui.Node("Item", null, true).AddComponent<LeaderboardItem>();
+            item.MarkedColor = Color.yellow;
+            item.UnmarkedColor = Color.white;
+            board.ItemPrefab = Ui.Wire(item, true).gameObject;
+            screen.LeaderboardPrefab = board;
+            return screen;
+        }
+    }
+}

@@ -1,0 +1,144 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using cydarel.Interface;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+namespace Example
+{
+    /// <summary>
+    /// UI objects as the scene and prefab files would hold them: a screen gets a child control for
+    /// each control field it names, wired to that field, and its display formats.
+    /// </summary>
+    public static class Ui
+    {
+        /// <summary>A node of a prefab (asset) or of the scene being built.</summary>
+        public static GameObject Node(string name, Transform parent, bool asset, bool rect = true)
+        {
+            var go = asset ? Engine.Prefab(name) : new GameObject(name);
+            if (rect) go.AddComponent<RectTransform>();
+            if (parent != null) go.transform.SetParent(parent, false);
+            return go;
+        }
+
+        public static Text Label(Transform parent, bool asset, string text, string name = "Label")
+        {
+            var label = Node(name, parent, asset).AddComponent<Text>();
+            label.text = text;
+            return label;
+        }
+
+        public static Button Button(Transform parent, bool asset, string name, string label = null)
+        {
+            var button = Node(name, parent, asset).AddComponent<Button>();
+            Label(button.transform, asset, label ?? name);
+            return button;
+        }
+
+        /// <summary>Fills the component's empty control fields with new children named after them,
+        /// and its empty formats with "Name: {0}".</summary>
+        public static T Wire<T>(T component, bool asset) where T : Component
+        {
+            for (var type = component.GetType(); type != null && type.Assembly != typeof(Component).Assembly; type = type.BaseType)
+            {
+                foreach (var f in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.DeclaredOnly))
+                {
+                    if (f.GetValue(component) is UnityEngine.Object existing && existing != null) continue;
+                    var t = f.FieldType;
+                    object value = null;
+                    if (t == typeof(Button)) value = Button(component.transform, asset, f.Name);
+                    else if (t == typeof(Text)) value = Label(component.transform, asset, string.Empty, f.Name);
+                    else if (t == typeof(Image)) value = Node(f.Name, component.transform, asset).AddComponent<Image>();
+                    else if (t == typeof(Toggle)) value = Node(f.Name, component.transform, asset).AddComponent<Toggle>();
+                    else if (t == typeof(InputField)) value = Node(f.Name, component.transform, asset).AddComponent<InputField>();
+                    else if (t == typeof(RectTransform) || t == typeof(Transform)) value = Node(f.Name, component.transform, asset).transform;
+                    else if (t == typeof(string) && f.Name.EndsWith("Format") && string.IsNullOrEmpty((string)f.GetValue(component)))
+                        value = f.Name.Substring(0, f.Name.Length - "Format".Length).Replace("Button", "") + ": {0}";
+                    if (value != null) f.SetValue(component, value);
+                }
+            }
+            return component;
+        }
+
+        /// <summary>A screen prefab: the component, its controls, and the camera position named after it.</summary>
+        public static T Screen<T>(Transform parent = null, string name = null) where T : MenuScreen
+        {
+            var screen = Node(name ?? typeof(T).Name, parent, true).AddComponent<T>();
+            var cameraPosition = typeof(T).GetField("CameraPosition");
+            if (cameraPosition != null) cameraPosition.SetValue(screen, typeof(T).Name);
+            return Wire(screen, true);
+        }
+
+        // ---- what the example's commands do to the UI ----
+
+        static IEnumerable<Menu> Menus()
+        {
+            return UnityEngine.Object.FindObjectsOfType<Menu>().Where(m => m.CurrentScreen != null);
+        }
+
+        static IEnumerable<T> Active<T>() where T : Component
+        {
+            return Menus().SelectMany(m => m.CurrentScreen.GetComponentsInChildren<T>())
+                .Concat(UnityEngine.Object.FindObjectsOfType<T>()).Distinct();
+        }
+
+        static T Find<T>(string name) where T : Component
+        {
+            var found = Active<T>().FirstOrDefault(c => string.Equals(c.name, name, StringComparison.OrdinalIgnoreCase));
+            if (found == null) throw new ArgumentException("no active " + typeof(T).Name + " named " + name);
+            return found;
+        }
+
+        /// <summary>Clicks the active button or toggle of that name, as a pointer click would.</summary>
+        public static void Click(string name)
+        {
+            var toggle = Active<Toggle>().FirstOrDefault(c => string.Equals(c.name, name, StringComparison.OrdinalIgnoreCase));
+            if (toggle != null) { toggle.OnPointerClick(new PointerEventData(null)); return; }
+            var button = Find<Button>(name);
+            if (!button.interactable) Console.WriteLine("(" + button.name + " is disabled)");
+            button.OnPointerClick(new PointerEventData(null));
+        }
+
+        public static void Type(string name, string text)
+        {
+            var field = Find<InputField>(name);
+            field.text = text;
+            field.onEndEdit.Invoke(text);
+        }
+
+        /// <summary>Holds an on-screen control: the pointer enters it and goes down; release lifts it and leaves.</summary>
+        public static void Press(string name, bool down)
+        {
+            var trigger = Find<EventTrigger>(name);
+            var data = new PointerEventData(null);
+            if (down) { trigger.OnPointerEnter(data); trigger.OnPointerDown(data); }
+            else { trigger.OnPointerUp(data); trigger.OnPointerExit(data); }
+        }
+
+        /// <summary>Each menu's current screen, with its active labels and buttons.</summary>
+        public static string Show()
+        {
+            var lines = new List<string>();
+            foreach (var menu in Menus())
+            {
+                var screen = menu.CurrentScreen;
+                lines.Add("[" + menu.name + "] " + screen.name + (screen.InTransition ? " (in transition)" : ""));
+                foreach (var text in screen.GetComponentsInChildren<Text>())
+                {
+                    if (!text.enabled || string.IsNullOrEmpty(text.text)) continue;
+                    var button = text.GetComponentInParent<Button>();
+                    if (button != null && text.transform.parent == button.transform)
+                        lines.Add("  <" + button.name + "> " + text.text + (button.interactable ? "" : " (disabled)"));
+                    else
+                        lines.Add("  " + text.name + ": " + text.text);
+                }
+                foreach (var toggle in screen.GetComponentsInChildren<Toggle>())
+                    lines.Add("  [" + toggle.name + "] " + (toggle.isOn ? "on" : "off"));
+            }
+            return string.Join(Environment.NewLine, lines);
+        }
+    }
+}
