@@ -32,6 +32,7 @@ namespace Example
 
         public static void Build()
         {
+            Parts.Build();
             Camera();
             Managers();
             Services();
@@ -65,6 +66,10 @@ namespace Example
             var ui = new GameObject("UI Camera").AddComponent<Camera>();
             ui.transform.SetParent(rig.transform, false);
             crossingCamera.UICamera = ui;
+            // Zones that move with the camera: what is near, far, and ahead of it.
+            Scenes.Zone(rig.transform, false, LevelZone.ZoneType.Near, new Vector3(60f, 30f, 60f), Vector3.zero, true);
+            Scenes.Zone(rig.transform, false, LevelZone.ZoneType.Far, new Vector3(160f, 60f, 160f), Vector3.zero, true);
+            Scenes.Zone(rig.transform, false, LevelZone.ZoneType.Front, new Vector3(30f, 30f, 40f), new Vector3(0f, 0f, 50f), true);
 
             // A fixed position for each menu screen, looking at the showroom.
             var positions = new GameObject("Camera Positions").transform;
@@ -130,10 +135,30 @@ namespace Example
 
             var album = new GameObject("Photo Album").AddComponent<PhotoAlbum>();
             album.Size = 32;
+
+            var repository = managers.GetComponent<PartRepository>();
+            repository.PlayerCars.AddRange(Parts.PlayerCars);
+            repository.TrafficCars.Add(Parts.TrafficCar);
+            repository.CarAttachments.AddRange(Parts.Hats);
+
+            var pools = managers.AddComponent<PoolManager>();
+            pools.PedestrianPrefabs.Add(Parts.Pedestrian);
+            pools.CarPrefabs.Add(Parts.TrafficCar);
+            pools.PowerupPrefabs.Add(Parts.Coin);
+            pools.PowerupPrefabs.Add(Parts.Fuel);
+            pools.PropPrefabs.Add(Parts.Bin);
+            pools.GoalPrefabs.Add(Parts.Checkpoint);
+
+            var factory = new GameObject("Effects").AddComponent<EffectsFactory>();
+            factory.ExplosionLayers = Layers.Mask(Layers.Player, Layers.Traffic, Layers.Pedestrian, Layers.Prop);
+            foreach (var field in typeof(EffectsFactory).GetFields())
+                if (field.FieldType == typeof(FastPool))
+                    field.SetValue(factory, new FastPool { SourcePrefab = Parts.Particle(field.Name.Replace("FastPool", "")), PreloadCount = 2, NotificationType = PoolItemNotificationType.Interface });
         }
 
         static void Services()
         {
+            PlayFabServer.SetCatalog(Parts.Catalog());
             PlayFabServer.SetTitleData("motd", "Welcome to the city. Drive safe, or don't.");
             PlayFabServer.SetTitleData("linkButtonTitle", "More games");
             PlayFabServer.SetTitleData("linkButtonUrl", "http://game.example/more");
@@ -155,6 +180,13 @@ namespace Example
         static void Menus()
         {
             var canvas = new GameObject("Canvas", typeof(RectTransform)).AddComponent<Canvas>();
+            canvas.worldCamera = UnityEngine.Camera.main;
+            var effects = Ui.Node("Effects", canvas.transform, false).AddComponent<EffectInterface>();
+            effects.ScoreEffectPrefab = Parts.Effect<ScoreEffect>("Score");
+            effects.ScoreEffectPrefab.Interpolation = 5f;
+            effects.DialogEffectPrefab = Parts.Effect<DialogEffect>("Dialog");
+            effects.ChatDialogEffectPrefab = Parts.Effect<DialogEffect>("Chat");
+            effects.GoalTextEffectPrefab = Parts.Effect<GoalTextEffect>("Goal");
             var fade = Ui.Node("Fade", canvas.transform, false);
             fade.AddComponent<Image>().color = Color.black;
             var fader = fade.AddComponent<Fade>();
@@ -177,10 +209,20 @@ namespace Example
             SoundToggle(settings.transform, "Music", "music", "MusicVolume");
             SoundToggle(settings.transform, "Sounds", "sounds", "SoundsVolume");
 
+            var hats = Ui.Screen<ChooseAttachmentScreen>();
+            hats.EmptyAttachmentName = "No hat";
+            hats.EmptyAttachmentDescription = "Just the car.";
+            hats.UnavailableButtonSetup = new ChooseAttachmentScreen.ButtonSetup { Text = "Unavailable", Color = Color.gray };
+            hats.OwnedButtonSetup = new ChooseAttachmentScreen.ButtonSetup { Text = "Owned", Color = Color.green };
+            hats.AvailableButtonSetup = new ChooseAttachmentScreen.ButtonSetup { Text = "Buy", Color = Color.yellow };
+            hats.BuyingButtonSetup = new ChooseAttachmentScreen.ButtonSetup { Text = "Buying...", Color = Color.gray };
+            hats.NotEnoughCoinsButtonSetup = new ChooseAttachmentScreen.ButtonSetup { Text = "Not enough coins", Color = Color.red };
+            var intro = Ui.Screen<IntroScreen>();
+            intro.Timer = 6f;
+
             menu.Screens = new List<MenuScreen>
             {
-                loading, main, levels, Ui.Screen<ChooseCarScreen>(), Ui.Screen<ChooseAttachmentScreen>(),
-                Ui.Screen<IntroScreen>(), GameScreenPrefab(), Ui.Screen<PauseScreen>(), Ui.Screen<GameOverScreen>(),
+                loading, main, levels, Ui.Screen<ChooseCarScreen>(), hats, intro, GameScreenPrefab(), Ui.Screen<PauseScreen>(), Ui.Screen<GameOverScreen>(),
                 LeaderboardScreenPrefab(), Ui.Screen<ShareScreen>(), Ui.Screen<ProfileScreen>(), settings
             };
             menu.StartingScreen = loading;
@@ -223,8 +265,12 @@ namespace Example
             var game = Ui.Screen<GameScreen>();
             game.TotalScoreCountSpeed = 10f;
             game.ScoreAddOffset = game.CoinAddOffset = 1.5f;
-            game.StarActiveTween = new GoTweenSetup { Duration = 0.3f, Config = new GoTweenConfig().colorProp("color", Color.yellow, false) };
+            game.StarActiveTween = new GoTweenSetup { Duration = 0.3f };
             game.NavigationArrows = new Crossing.Interface.Navigation.NavigationArrow[0];
+            game.StarActiveColor = Color.yellow;
+            game.StarInactiveColor = Color.gray;
+            for (int i = 0; i < 3; i++)
+                Ui.Node("Star " + i, game.StarsParent, true).AddComponent<Image>();
             var controls = Ui.Node("Controls", game.transform, true).AddComponent<Menu>();
             controls.Screens = new List<MenuScreen>();
             foreach (var name in System.Enum.GetNames(typeof(InputType)))

@@ -85,9 +85,11 @@ namespace Example
                 .Concat(UnityEngine.Object.FindObjectsOfType<T>()).Distinct();
         }
 
+        /// <summary>By object name, or by the text of its label.</summary>
         static T Find<T>(string name) where T : Component
         {
-            var found = Active<T>().FirstOrDefault(c => string.Equals(c.name, name, StringComparison.OrdinalIgnoreCase));
+            var found = Active<T>().FirstOrDefault(c => string.Equals(c.name, name, StringComparison.OrdinalIgnoreCase))
+                ?? Active<T>().FirstOrDefault(c => c.GetComponentsInChildren<Text>().Any(t => string.Equals(t.text, name, StringComparison.OrdinalIgnoreCase)));
             if (found == null) throw new ArgumentException("no active " + typeof(T).Name + " named " + name);
             return found;
         }

@@ -260,7 +260,7 @@ namespace Crossing.Cameras
             if (history.Count > 0)
             {
                 CameraPosition pos = history[history.Count - 1];
-                history.Remove(pos);
+                history.RemoveAt(history.Count - 1);
                 ChangePosition(pos);
             }
         }

@@ -205,7 +205,7 @@ namespace Crossing.Effects {
         rt.SetParent(rectTransform, false);
         rt.localPosition = localPoint;
 
-        if (destroyTime <= 0) {
+        if (destroyTime > 0) {
           Destroy(go, destroyTime);
         }
 

@@ -24,7 +24,18 @@ namespace cydarel.Tweening
 			delay = config.delay;
 			easeType = config.easeType;
 			updateType = config.propertyUpdateType;
-			properties = new List<AbstractTweenProperty>(config.tweenProperties);
+			properties = new List<AbstractTweenProperty>();
+			foreach (var property in config.tweenProperties)
+			{
+				if (target != null && property.validate(target))
+				{
+					properties.Add(property);
+				}
+				else
+				{
+					Debug.LogWarning("The target " + target + " has no " + property.propertyName + " to tween");
+				}
+			}
 			setOnCompleteHandler(onComplete);
 		}
 

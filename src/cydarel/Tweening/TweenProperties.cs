@@ -9,7 +9,8 @@ namespace cydarel.Tweening
 	/// </summary>
 	public abstract class AbstractTweenProperty
 	{
-		protected readonly bool isRelative;
+		[SerializeField]
+		protected bool isRelative;
 
 		protected AbstractTweenProperty(bool isRelative)
 		{
@@ -20,6 +21,11 @@ namespace cydarel.Tweening
 		/// Two properties with the same name on the same target fight over one value.
 		/// </summary>
 		public abstract string propertyName { get; }
+
+		/// <summary>
+		/// Whether the target has the value this property animates.
+		/// </summary>
+		internal abstract bool validate(object target);
 
 		internal abstract object read(object target);
 
@@ -37,8 +43,10 @@ namespace cydarel.Tweening
 
 	public class ColorTweenProperty : AbstractTweenProperty
 	{
-		private readonly string name;
-		private readonly Color endValue;
+		[SerializeField]
+		private string name;
+		[SerializeField]
+		private Color endValue;
 
 		public ColorTweenProperty(string name, Color endValue, bool isRelative) : base(isRelative)
 		{
@@ -49,6 +57,14 @@ namespace cydarel.Tweening
 		public override string propertyName
 		{
 			get { return name; }
+		}
+
+		internal override bool validate(object target)
+		{
+			var type = target.GetType();
+			var property = type.GetProperty(name, BindingFlags.Instance | BindingFlags.Public);
+			var field = type.GetField(name);
+			return (property != null && property.PropertyType == typeof(Color)) || (field != null && field.FieldType == typeof(Color));
 		}
 
 		internal override object read(object target)
@@ -79,7 +95,8 @@ namespace cydarel.Tweening
 	/// </summary>
 	public class CanvasRendererColorProperty : AbstractTweenProperty
 	{
-		private readonly Color endValue;
+		[SerializeField]
+		private Color endValue;
 
 		public CanvasRendererColorProperty(Color endValue, bool isRelative) : base(isRelative)
 		{
@@ -89,6 +106,11 @@ namespace cydarel.Tweening
 		public override string propertyName
 		{
 			get { return "canvasRendererColor"; }
+		}
+
+		internal override bool validate(object target)
+		{
+			return target is CanvasRenderer;
 		}
 
 		internal override object read(object target)

@@ -52,7 +52,7 @@ namespace Crossing.Levels.Goals
                 {
                     // The float overload includes both ends and the cast truncates, so
                     // MaxTimeToComplete comes up only on an exact draw.
-                    float time = Random.Range(MinTimeToComplete, MaxTimeToComplete);
+                    float time = Random.Range((float)MinTimeToComplete, MaxTimeToComplete);
                     LevelTimer.Instance.SetTime((int)time);
                     LevelTimer.Instance.Enabled = true;
                 }
@@ -145,7 +145,7 @@ namespace Crossing.Levels.Goals
             if (Completed || Failed)
                 return;
 
-            // Failed is never set, so the guard rests on Destroy stopping later calls.
+            Failed = true;
             OnFail.Invoke(this);
             Destroy(gameObject);
         }

@@ -14,6 +14,7 @@ namespace Crossing.Levels.Goals
 
         protected override void Start()
         {
+            base.Start();
             // Needs an InfiniteLevelModule above it; Check reads its Index.
             module = GetComponentInParent<InfiniteLevelModule>();
         }

@@ -123,9 +123,8 @@ namespace Crossing.Levels.Pedestrians
 
 		private void Start()
 		{
-			// The first idle line is due at a random Time.time between the min and max, not
-			// relative to spawn time.
-			nextIdleSpeakTime = Random.Range(IdleSpeakMinTime, IdleSpeakMaxTime);
+			// The first idle line is due a random time between the min and max after spawn.
+			nextIdleSpeakTime = Time.time + Random.Range(IdleSpeakMinTime, IdleSpeakMaxTime);
 
 			// Hack to faster trigger colliders
 			transform.position = transform.position + Vector3.zero;
@@ -140,14 +139,14 @@ namespace Crossing.Levels.Pedestrians
 			}
 
 			// Idle speak
-			if (IdleLines != null && IdleLines.Length > 0 &&
+			string[] lines = CurrentCar ? CarIdleLines : IdleLines;
+			if (lines != null && lines.Length > 0 &&
 				Speaks && !Dead)
 			{
 				if (!CurrentCar || (!CurrentCar.Exploding && !CurrentCar.Exploded))
 				{
 					if (Time.time > nextIdleSpeakTime)
 					{
-						string[] lines = CurrentCar ? CarIdleLines : IdleLines;
 						string line = lines[Random.Range(0, lines.Length)];
 						Speak(line);
 

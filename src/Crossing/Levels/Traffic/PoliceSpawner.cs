@@ -86,7 +86,7 @@ namespace Crossing.Levels.Traffic
             if (Time.time - lastSpawnTime < MinDelay)
                 CanSpawn = false;
 
-            if (Levels.Generators.LevelGenerator.Instance)
+            if (Levels.Generators.InfiniteLevelGenerator.InfiniteInstance)
             {
                 // Front spawners never spawn in modules behind the player, and back spawners never
                 // spawn in modules ahead of the player.

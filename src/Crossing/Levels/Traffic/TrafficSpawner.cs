@@ -41,7 +41,7 @@ namespace Crossing.Levels.Traffic
 		{
 			this.zones = GetComponent<LevelZoneRegisty>();
 
-			this.nextSpawnTime = this.StartingSpawnDelay + Random.Range(this.MinSpawnTime, this.MaxSpawnTime);
+			this.nextSpawnTime = Time.time + this.StartingSpawnDelay + Random.Range(this.MinSpawnTime, this.MaxSpawnTime);
 		}
 
 		protected virtual void Start()
