@@ -223,7 +223,7 @@ namespace Example
             menu.Screens = new List<MenuScreen>
             {
                 loading, main, levels, Ui.Screen<ChooseCarScreen>(), hats, intro, GameScreenPrefab(), Ui.Screen<PauseScreen>(), Ui.Screen<GameOverScreen>(),
-                LeaderboardScreenPrefab(), Ui.Screen<ShareScreen>(), Ui.Screen<ProfileScreen>(), settings
+                LeaderboardScreenPrefab(), ShareScreenPrefab(), Ui.Screen<ProfileScreen>(), settings
             };
             menu.StartingScreen = loading;
 
@@ -279,6 +279,19 @@ namespace Example
             controls.StartingScreen = controls.Screens[controls.Screens.Count - 1];
             game.ControlsMenu = controls;
             return game;
+        }
+
+        /// <summary>The share screen, whose photos play the saved clips.</summary>
+        static ShareScreen ShareScreenPrefab()
+        {
+            var screen = Ui.Screen<ShareScreen>();
+            var photo = Ui.Node("Clip", null, true).AddComponent<ScorePhoto>();
+            Ui.Wire(photo, true);
+            photo.Photo.gameObject.AddComponent<AspectRatioFitter>();
+            photo.SaveButtonText = photo.SaveButton.GetComponentInChildren<Text>();
+            photo.SavingTitle = "Saving {0:0}%";
+            screen.PhotoPrefab = photo.gameObject;
+            return screen;
         }
 
         static LeaderboardScreen LeaderboardScreenPrefab()

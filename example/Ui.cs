@@ -137,6 +137,8 @@ namespace Example
                     else
                         lines.Add("  " + text.name + ": " + text.text);
                 }
+                foreach (var field in screen.GetComponentsInChildren<InputField>())
+                    lines.Add("  {" + field.name + "} " + field.text);
                 foreach (var toggle in screen.GetComponentsInChildren<Toggle>())
                     lines.Add("  [" + toggle.name + "] " + (toggle.isOn ? "on" : "off"));
             }
