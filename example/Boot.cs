@@ -3,6 +3,7 @@ using Crossing;
 using Crossing.Cameras;
 using Crossing.Effects;
 using Crossing.Interface;
+using Crossing.Interface.Modal;
 using Crossing.Interface.Social;
 using Crossing.Levels;
 using Crossing.Levels.Setup;
@@ -227,6 +228,12 @@ namespace Example
             };
             menu.StartingScreen = loading;
 
+            var modal = Ui.Node("Modal Menu", canvas.transform, false).AddComponent<ModalMenu>();
+            modal.EmptyScreenPrefab = Ui.Screen<MenuScreen>(null, "Empty");
+            modal.LoadingScreenPrefab = Ui.Screen<Crossing.Interface.Modal.LoadingScreen>();
+            modal.Screens = new List<MenuScreen> { modal.EmptyScreenPrefab, modal.LoadingScreenPrefab };
+            modal.StartingScreen = modal.EmptyScreenPrefab;
+
             var social = Ui.Node("Social Menu", canvas.transform, false).AddComponent<SocialMenu>();
             var socialMain = Ui.Screen<SocialMainScreen>();
             socialMain.DefaultCurrencyText = "0";
@@ -274,7 +281,26 @@ namespace Example
             var controls = Ui.Node("Controls", game.transform, true).AddComponent<Menu>();
             controls.Screens = new List<MenuScreen>();
             foreach (var name in System.Enum.GetNames(typeof(InputType)))
-                controls.Screens.Add(Ui.Screen<MenuScreen>(null, name));
+            {
+                var screen = Ui.Screen<MenuScreen>(null, name);
+                controls.Screens.Add(screen);
+                if (name == InputType.Keys.ToString()) continue;
+                foreach (var control in new[] { ControlButton.ControlType.Gas, ControlButton.ControlType.Brake, ControlButton.ControlType.Handbrake, ControlButton.ControlType.Fire })
+                {
+                    var button = Ui.Button(screen.transform, true, control.ToString());
+                    button.gameObject.AddComponent<ControlButton>().Control = control;
+                }
+                if (name != InputType.Touch.ToString()) continue;
+                // The steering strip: the left half of the screen's bottom.
+                var strip = Ui.Node("Steering", screen.transform, true);
+                var rect = (RectTransform)strip.transform;
+                rect.pivot = Vector2.zero;
+                rect.sizeDelta = new Vector2(Screen.width / 2f, 200f);
+                var joystick = strip.AddComponent<HorizontalJoystick>();
+                joystick.SafeBounds = 0.1f;
+                joystick.SafePadding = 0.2f;
+                joystick.UpdateSpeed = 1f;
+            }
             controls.Screens.Add(Ui.Screen<MenuScreen>(null, "Empty"));
             controls.StartingScreen = controls.Screens[controls.Screens.Count - 1];
             game.ControlsMenu = controls;

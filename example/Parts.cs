@@ -43,7 +43,7 @@ namespace Example
         /// <summary>The hats the store sells: catalog id, name, price in coins.</summary>
         public static readonly (string Id, string Name, uint Price)[] HatItems =
         {
-            ("hat_cone", "Traffic Cone", 10), ("hat_crown", "Crown", 500)
+            ("hat_cone", "Traffic Cone", 10), ("hat_rocket", "Rocket Hat", 50), ("hat_crown", "Crown", 500)
         };
 
         public static void Build()
@@ -54,7 +54,20 @@ namespace Example
                 PlayerCars.Add(Car<PlayerCar>(name, description, speed));
                 MenuCars.Add(Car<PlayerMenuCar>(name, description, speed));
             }
-            foreach (var item in HatItems) Hats.Add(Hat(item.Id, item.Name));
+            Hats.Add(Hat(HatItems[0].Id, HatItems[0].Name).Ability<Bouncy>(a => a.Force = new Vector3(0f, 0f, 6000f)));
+            Hats.Add(Hat(HatItems[1].Id, HatItems[1].Name).Ability<Fire>(a =>
+            {
+                a.Barrel = Engine.Prefab("Barrel", a.transform).transform;
+                a.Barrel.localRotation = Quaternion.Euler(0f, 180f, 0f);
+                a.BarrelLength = 2.5f;
+                a.Projectile = Rocket();
+            }));
+            Hats.Add(Hat(HatItems[2].Id, HatItems[2].Name).Ability<Shockwave>(a =>
+            {
+                a.ForceMultiplier = 20f;
+                a.ForceRadius = 10f;
+                a.Lines = new[] { "Make way!" };
+            }));
             TrafficCar = Traffic<SplineCar>("Sedan");
             PoliceCar = Traffic<PoliceCar>("Police");
             PoliceCar.MaxPlayerVisionDistance = 60f;
@@ -175,14 +188,34 @@ namespace Example
             body.useGravity = false;
             body.drag = 1f;
             go.AddComponent<FixedJoint>().breakForce = 200000f;
-            var ability = go.AddComponent<Bouncy>();
-            ability.Force = new Vector3(0f, 5f, 0f);
-            ability.Cooldown = 2f;
             var hat = go.AddComponent<Attachment>();
             hat.Slot = AttachmentSlot.Hat;
             hat.Name = name;
             hat.StoreItemId = id;
             return hat;
+        }
+
+        /// <summary>Gives the hat its ability, ready every two seconds.</summary>
+        static Attachment Ability<T>(this Attachment hat, System.Action<T> setup) where T : Ability
+        {
+            var ability = hat.gameObject.AddComponent<T>();
+            ability.Cooldown = 2f;
+            setup(ability);
+            return hat;
+        }
+
+        /// <summary>A rocket that explodes on whatever it hits.</summary>
+        static GameObject Rocket()
+        {
+            var go = Engine.Prefab("Rocket");
+            go.AddComponent<SphereCollider>().radius = 0.2f;
+            go.AddComponent<Rigidbody>().useGravity = false;
+            var rocket = go.AddComponent<Projectile>();
+            rocket.StartingVelocity = 40f;
+            rocket.ExplosionRadius = 6f;
+            rocket.ExplosionForce = 20000f;
+            rocket.ExplosionDamage = 60f;
+            return go;
         }
 
         /// <summary>A pedestrian: a trigger around a ragdoll of one bone, head and arm.</summary>

@@ -63,6 +63,12 @@ namespace Example
                     Ui.Press(w[1], w[0] == "press");
                     Game.Frames(1);
                     break;
+                case "touch":
+                    // A finger on the screen at x y, or lifted with no position.
+                    if (w.Length > 2) Input.SetTouches(new Touch { position = new Vector2(float.Parse(w[1], CultureInfo.InvariantCulture), float.Parse(w[2], CultureInfo.InvariantCulture)), phase = TouchPhase.Stationary });
+                    else Input.SetTouches();
+                    Game.Frames(1);
+                    break;
                 case "show":
                     Console.WriteLine(Ui.Show());
                     break;

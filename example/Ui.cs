@@ -130,7 +130,7 @@ namespace Example
                 lines.Add("[" + menu.name + "] " + screen.name + (screen.InTransition ? " (in transition)" : ""));
                 foreach (var text in screen.GetComponentsInChildren<Text>())
                 {
-                    if (!text.enabled || string.IsNullOrEmpty(text.text)) continue;
+                    if (!text.enabled || string.IsNullOrEmpty(text.text) || text.GetComponentInParent<Menu>() != menu) continue;
                     var button = text.GetComponentInParent<Button>();
                     if (button != null && text.transform.parent == button.transform)
                         lines.Add("  <" + button.name + "> " + text.text + (button.interactable ? "" : " (disabled)"));
