@@ -124,8 +124,8 @@ namespace Example
             var music = new GameObject("Music");
             music.AddComponent<AudioSource>().outputAudioMixerGroup = new AudioMixerGroup { name = "Music", audioMixer = Mixer };
             var player = music.AddComponent<MusicPlayer>();
-            player.StartingSong = Clip("Theme", 90f);
-            player.Playlist = new List<AudioClip> { player.StartingSong, Clip("Chase", 120f) };
+            player.StartingSong = Clip("Theme", 5f);
+            player.Playlist = new List<AudioClip> { player.StartingSong, Clip("Chase", 6f) };
 
             var levels = new GameObject("Levels").AddComponent<LevelParent>();
             levels.MenuLevel = Shared(new LevelInfo { SceneName = Scenes.Menu, LevelName = "Menu" });
@@ -198,6 +198,12 @@ namespace Example
             var loading = Ui.Screen<Crossing.Interface.LoadingScreen>();
             loading.NextScreen = "MainScreen";
             var main = Ui.Screen<MainScreen>();
+            // The main screen's buttons flash in, one after another, and out again.
+            var flash = Shared(new GoTweenConfig().addTweenProperty(new CanvasRendererColorProperty(Color.white, false)));
+            main.StartingDelay = 0.2f;
+            main.UpdateType = GoUpdateType.TimeScaleIndependentUpdate;
+            main.EnterTweens.Add(new GoTweenSetup { Duration = 0.3f, SharedConfig = flash, Targets = new List<Component> { main.PlayButton.GetComponentInChildren<Text>().canvasRenderer, main.ProfileButton.GetComponentInChildren<Text>().canvasRenderer } });
+            main.ExitTweens.Add(new GoTweenSetup { Duration = 0.2f, SharedConfig = flash, Targets = new List<Component> { main.PlayButton.GetComponentInChildren<Text>().canvasRenderer } });
             // In the scene, this button's click opens the settings screen.
             Ui.Button(main.transform, true, "SettingsButton", "Settings").gameObject.AddComponent<OpenSettings>();
             var levels = Ui.Screen<LevelsScreen>();

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using Crossing.Interface;
 using UnityEngine;
 using Xunit;
 
@@ -9,7 +10,7 @@ namespace Crossing.Tests
 {
     /// <summary>
     /// Each test gets its own data folder and a reset engine; Restart is the player quitting and
-    /// starting again over the same folder.
+    /// starting again over the same folder. The helpers do what the example's commands do.
     /// </summary>
     public abstract class GameTest : IDisposable
     {
@@ -24,13 +25,47 @@ namespace Crossing.Tests
         protected void Start()
         {
             Example.Game.Start();
-            Example.Game.Frames(1);
+            Frames(1);
         }
 
         protected void Restart()
         {
             Engine.Reset();
             Start();
+        }
+
+        protected static void Frames(int count) { Example.Game.Frames(count); }
+
+        protected static void Click(string name)
+        {
+            Example.Ui.Click(name);
+            Frames(1);
+        }
+
+        protected static MonoBehaviour Screen { get { return GameMenu.Instance.CurrentScreen; } }
+
+        /// <summary>From the start to the main screen, logged in.</summary>
+        protected void ToMainMenu()
+        {
+            Start();
+            Frames(120);
+            Assert.IsType<MainScreen>(Screen);
+        }
+
+        /// <summary>From the start into play on a level, with the first car and no hat.</summary>
+        protected void IntoLevel(string level = "Downtown")
+        {
+            ToMainMenu();
+            Click("PlayButton");
+            Frames(30);
+            Click(level);
+            Frames(30);
+            Click("NextButton");
+            Frames(40);
+            Click("PlayButton");
+            Frames(450);
+            Assert.IsType<GameScreen>(Screen);
+            Assert.Equal(State.Level, StateManager.Instance.State);
         }
 
         public void Dispose()

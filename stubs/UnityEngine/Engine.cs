@@ -72,6 +72,7 @@ namespace UnityEngine
             DontDestroyScene = new SceneData("DontDestroyOnLoad");
             Time.Reset();
             Input.Reset();
+            QualitySettings.Reset();
             PlayerPrefs.Reload();
         }
 

@@ -118,6 +118,7 @@ namespace UnityEngine
         public static string[] names { get; } = { "Fastest", "Fast", "Simple", "Good", "Beautiful", "Fantastic" };
         public static int GetQualityLevel() { return level; }
         public static void SetQualityLevel(int index, bool applyExpensiveChanges = true) { level = Mathf.Clamp(index, 0, names.Length - 1); }
+        internal static void Reset() { level = 3; }
     }
 
     public static class SystemInfo
