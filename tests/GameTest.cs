@@ -36,6 +36,13 @@ namespace Crossing.Tests
 
         protected static void Frames(int count) { Example.Game.Frames(count); }
 
+        /// <summary>Runs frames until the condition holds, at most a given number.</summary>
+        protected static void FramesUntil(System.Func<bool> condition, int most = 600)
+        {
+            for (int i = 0; i < most && !condition(); i++) Frames(1);
+            Assert.True(condition(), "condition not reached in " + most + " frames");
+        }
+
         protected static void Click(string name)
         {
             Example.Ui.Click(name);
