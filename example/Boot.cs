@@ -119,7 +119,7 @@ namespace Example
             managers.AddComponent<LevelConfigurator>();
             managers.AddComponent<PartRepository>();
             managers.AddComponent<FastPoolManager>();
-            managers.AddComponent<LevelScore>();
+            managers.AddComponent<LevelScore>().IdleTime = 1.5f;
 
             var music = new GameObject("Music");
             music.AddComponent<AudioSource>().outputAudioMixerGroup = new AudioMixerGroup { name = "Music", audioMixer = Mixer };

@@ -252,6 +252,7 @@ namespace Example
             walker.BallonPrefab = balloon;
             walker.DieScore = 100;
             walker.DieScoreText = "Jaywalker";
+            walker.WantedLevelOnKill = 1f;
             walker.DieDelay = 1f;
             walker.DissapearDelay = 3f;
             walker.Speaks = true;

@@ -1,0 +1,176 @@
+using System.Linq;
+using Crossing.Interface;
+using Crossing.Levels;
+using Crossing.Levels.Generators;
+using Crossing.Levels.Goals;
+using Crossing.Levels.Pedestrians;
+using Crossing.Levels.Powerups;
+using Crossing.Levels.Traffic;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+namespace Crossing.Tests
+{
+    public class LevelTests : GameTest
+    {
+        static PlayerCar Car { get { return PlayerCar.Instance; } }
+
+        /// <summary>Puts the player car at a point, as driving there would.</summary>
+        static void MoveCar(Vector3 position)
+        {
+            Car.transform.position = position;
+            Frames(3);
+        }
+
+        [Fact]
+        public void PlayLoadsTheLevelThroughItsIntoAndPauseMenuGoesBackToTheMenuScene()
+        {
+            ToMainMenu();
+            Click("PlayButton");
+            Frames(30);
+            Click("Docks");
+            Frames(30);
+            Click("NextButton");
+            Frames(40);
+            Click("PlayButton");
+            FramesUntil(() => Screen is IntroScreen);
+            var intro = (IntroScreen)Screen;
+            Assert.Equal("Docks", intro.LevelName.text);
+            Assert.Equal("Cranes, crates and nowhere to park.", intro.LevelDescription.text);
+            Assert.Equal(State.LevelIntro, StateManager.Instance.State);
+            Assert.Equal("Docks", LevelParent.Instance.LoadedLevel.Info.Instance.SceneName);
+            Assert.False(SceneManager.GetSceneByName("Menu").isLoaded);
+            FramesUntil(() => Screen is GameScreen);
+            Assert.Equal(State.Level, StateManager.Instance.State);
+
+            Click("RestartButton");
+            Frames(10);
+            Click("MenuButton");
+            FramesUntil(() => Screen is MainScreen);
+            Assert.False(SceneManager.GetSceneByName("Docks").isLoaded);
+            Assert.True(SceneManager.GetSceneByName("Menu").isLoaded);
+        }
+
+        [Fact]
+        public void ModulesSpawnAheadOfTheCarAndDespawnBehindWithTheirContents()
+        {
+            IntoLevel();
+            var generator = InfiniteLevelGenerator.InfiniteInstance;
+            Assert.Equal(new[] { 0f, 40f, 80f }, generator.SpawnedModules.Select(m => m.transform.position.z));
+            Assert.NotEmpty(Object.FindObjectsOfType<Pedestrian>());
+
+            for (int z = 45; z <= 205; z += 40) MoveCar(new Vector3(0f, 0.05f, z));
+            Frames(5);
+            Assert.Equal(5, generator.PlayerModuleIndex);
+            Assert.Equal(3, generator.SpawnedModules.First().Index);
+            Assert.Equal(7, generator.SpawnedModules.Last().Index);
+            Assert.All(Object.FindObjectsOfType<Coin>(), c => Assert.True(c.transform.position.z > 100f));
+        }
+
+        [Fact]
+        public void ATemporaryScoreIsBankedAfterItsIdleTimeAndDoubledWhileChaosIsActive()
+        {
+            IntoLevel();
+            var score = LevelScore.Instance;
+            int banked = score.Score + score.TempScore;
+            score.AddTemp(new ScoreEvent(Vector3.zero, 100, "Hit"));
+            Assert.Equal(100, score.TempScore);
+            Frames(60);
+            Assert.Equal(100, score.TempScore);
+            Frames(40);
+            Assert.Equal(0, score.TempScore);
+            Assert.Equal(banked + 100, score.Score);
+
+            score.AddChaos(0.6f);
+            Assert.False(score.ChaosActive);
+            score.AddChaos(0.6f);
+            Assert.True(score.ChaosActive);
+            score.AddTemp(new ScoreEvent(Vector3.zero, 100, "Hit"));
+            Assert.Equal(200, score.TempScore);
+        }
+
+        [Fact]
+        public void DrivingIntoACoinOrFuelPicksItUp()
+        {
+            IntoLevel();
+            var coin = Object.FindObjectsOfType<Coin>().OrderBy(c => c.transform.position.z).Last();
+            int coins = LevelScore.Instance.Coins;
+            MoveCar(coin.transform.position - Vector3.up * 0.7f);
+            Assert.False(coin);
+            Assert.Equal(coins + 1, LevelScore.Instance.Coins);
+
+            Car.Fuel = 10f;
+            var fuel = Object.FindObjectsOfType<Fuel>().OrderBy(f => f.transform.position.z).Last();
+            MoveCar(fuel.transform.position - Vector3.up * 0.7f);
+            Assert.False(fuel);
+            Assert.InRange(Car.Fuel, 59f, 60f);
+        }
+
+        [Fact]
+        public void AGoalEitherCompletesOrFailsNeverBoth()
+        {
+            IntoLevel();
+            var goals = Object.FindObjectsOfType<PassGoal>().OrderBy(g => g.transform.position.z).ToArray();
+            Assert.True(goals.Length >= 2);
+            var passed = goals[goals.Length - 2];
+            var skipped = goals[goals.Length - 1];
+            int coins = LevelScore.Instance.Coins;
+            Goal failed = null;
+            LevelGoals.Instance.OnGoalFail.AddListener(g => failed = g);
+
+            MoveCar(passed.transform.position);
+            Assert.True(passed.Completed);
+            Assert.False(passed.Failed);
+            Assert.Equal(coins + 5, LevelScore.Instance.Coins);
+            Assert.True(LevelTimer.Instance.Enabled);
+
+            // Past the next checkpoint's module without touching it.
+            MoveCar(skipped.transform.position + new Vector3(4f, 0f, 10f));
+            Assert.True(skipped.Failed);
+            Assert.False(skipped.Completed);
+            Assert.Same(skipped, failed);
+        }
+
+        [Fact]
+        public void TheTimerRunningOutEndsTheRunOutOfTime()
+        {
+            IntoLevel();
+            LevelTimer.Instance.Enabled = true;
+            LevelTimer.Instance.SetTime(0.5f);
+            Frames(40);
+            var over = Assert.IsType<GameOverScreen>(Screen);
+            Assert.Equal("Out of time", over.Reason);
+            Assert.Equal(State.LevelOver, StateManager.Instance.State);
+        }
+
+        [Fact]
+        public void AGameOverAreaEndsTheRunWithItsReasonAndASlowmoZoneSlowsTimeOnce()
+        {
+            IntoLevel();
+            MoveCar(new Vector3(0f, 0.05f, 100f));
+            Frames(10);
+            Assert.True(Time.timeScale < 0.9f);
+            Assert.Empty(Object.FindObjectsOfType<SlowmoZone>());
+
+            MoveCar(new Vector3(12f, 0.05f, 130f));
+            Assert.Equal("Swimming", Assert.IsType<GameOverScreen>(Screen).Reason);
+        }
+
+        [Fact]
+        public void AHardHitKillsAPedestrianForScoreAndWantedLevel()
+        {
+            IntoLevel();
+            var walker = Object.FindObjectsOfType<Pedestrian>().OrderBy(p => p.transform.position.z).Last();
+            int killed = LevelStats.Instance.PedestriansKilled.Count;
+            float wanted = PoliceController.Instance.WantedLevel;
+            Car.Rigidbody.velocity = Vector3.forward * 15f;
+            MoveCar(walker.transform.position - new Vector3(0f, 0f, 2.5f));
+            Frames(10);
+            Assert.True(walker.Dead);
+            Assert.Equal(killed + 1, LevelStats.Instance.PedestriansKilled.Count);
+            Assert.Equal(wanted + 1f, PoliceController.Instance.WantedLevel);
+            Assert.Contains(LevelScore.Instance.Events, e => e.Text == "Jaywalker");
+        }
+    }
+}
