@@ -141,6 +141,9 @@ namespace Example
             car.DamageLayers = Layers.Mask(Layers.Traffic, Layers.Prop, Layers.Player);
             car.HitEffectLayers = car.DamageLayers;
             car.AttachmentSlots = new[] { AttachmentSlot.Hat };
+            car.SmokePrefabs = new[] { Particle("Smoke") };
+            car.FirePrefabs = new[] { Particle("Fire") };
+            car.DamagePrefabs = new[] { Particle("Dents") };
             car.DialogColor = Color.white;
             car.HitLines = new[] { "Hey!", "My paint!" };
             var player = car as PlayerCar;

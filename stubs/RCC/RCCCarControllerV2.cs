@@ -16,6 +16,7 @@ public class RCCCarControllerV2 : MonoBehaviour
     public bool engineRunning = true;
     public bool AIController, AutoReset, autoReverse, useDamage, repairNow;
 
+    const float WheelBase = 2.5f;
     Rigidbody body;
 
     void Awake()
@@ -46,8 +47,9 @@ public class RCCCarControllerV2 : MonoBehaviour
             v = Mathf.MoveTowards(v, 0f, accel * 2f * brake * dt);
         }
         v = Mathf.MoveTowards(v, 0f, (accel * 3f * Mathf.Clamp01(handbrakeInput) + accel * 0.05f) * dt);
-        // Turning rate grows with speed up to a full steer of steerAngle degrees a second at 10 m/s.
-        float yaw = Mathf.Clamp(steerInput, -1f, 1f) * steerAngle * Mathf.Clamp(v / 10f, -1f, 1f) * dt;
+        // A bicycle model: the front wheels at the steering angle turn the car about its rear axle.
+        float wheels = Mathf.Clamp(steerInput, -1f, 1f) * steerAngle * Mathf.Deg2Rad;
+        float yaw = v * Mathf.Tan(wheels) / WheelBase * Mathf.Rad2Deg * dt;
         body.MoveRotation(Quaternion.AngleAxis(yaw, Vector3.up) * body.rotation);
         body.velocity = body.rotation * Vector3.forward * v + Vector3.up * body.velocity.y;
         speed = Mathf.Abs(v) * 3.6f;

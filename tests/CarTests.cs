@@ -1,0 +1,176 @@
+using System.Linq;
+using Crossing.Interface;
+using Crossing.Levels;
+using Crossing.Levels.Traffic;
+using Crossing.Levels.Traffic.Attachments;
+using Crossing.Services;
+using cydarel.Promises;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Crossing.Tests
+{
+    public class CarTests : GameTest
+    {
+        static PlayerCar Car { get { return PlayerCar.Instance; } }
+
+        static string Label(Button button) { return button.GetComponentInChildren<Text>().text; }
+
+        [Fact]
+        public void TheCarChoiceCyclesTheCarsAndSpawnsEachInTheShowroom()
+        {
+            ToMainMenu();
+            Click("PlayButton");
+            Frames(30);
+            Click("Downtown");
+            Frames(30);
+            var screen = Assert.IsType<ChooseCarScreen>(Screen);
+            Assert.Equal("Hatchback", screen.CarNameText.text);
+            Click("RightButton");
+            Frames(20);
+            Assert.Equal("Van", screen.CarNameText.text);
+            Assert.Equal("Slow, but it fits a band.", screen.CarDescriptionText.text);
+            Assert.Equal("Van", Crossing.Levels.Setup.LevelConfigurator.Instance.PlayerCar.Name);
+            Assert.Equal("Van", PlayerMenuSpawn.Instance.Car.Name);
+            Click("RightButton");
+            Frames(20);
+            Assert.Equal("Hatchback", screen.CarNameText.text);
+        }
+
+        [Fact]
+        public void TheControlsFollowTheInputTypeSetting()
+        {
+            Start();
+            Settings.Values.InputType = InputType.Touch;
+            Settings.Save();
+            Engine.Reset();
+            IntoLevel();
+            Input.SetAxis("forward", 1f);
+            Frames(60);
+            Assert.True(Car.CarController.speed < 1f);
+            Input.SetAxis("forward", 0f);
+            Example.Ui.Press("Gas", true);
+            Frames(60);
+            Assert.True(ControlButton.Gas);
+            Assert.True(Car.CarController.speed > 10f);
+        }
+
+        [Fact]
+        public void FuelBurnsOnlyUnderGasOrBrakeAndRunningOutEndsTheRun()
+        {
+            IntoLevel();
+            float fuel = Car.Fuel;
+            Frames(60);
+            Assert.Equal(fuel, Car.Fuel, 2);
+            float z = Car.transform.position.z;
+            Input.SetAxis("forward", 1f);
+            Frames(60);
+            Assert.True(Car.Fuel < fuel - 0.1f);
+            Assert.True(Car.transform.position.z > z + 2f);
+
+            Car.Fuel = 0f;
+            Frames(2);
+            Assert.Equal("Out of fuel", Assert.IsType<GameOverScreen>(Screen).Reason);
+        }
+
+        [Fact]
+        public void DamagePastTheLimitExplodesTheCarWasted()
+        {
+            IntoLevel();
+            Car.AddDamage(60f);
+            Frames(2);
+            Assert.False(Car.Exploding);
+            Car.AddDamage(60f);
+            Frames(2);
+            Assert.True(Car.Exploding);
+            Assert.Equal("Wasted", Assert.IsType<GameOverScreen>(Screen).Reason);
+            Frames(90);
+            Assert.True(Car.Exploded);
+        }
+
+        [Fact]
+        public void StandingStillTooLongEndsTheRunCoward()
+        {
+            IntoLevel();
+            Car.IdleDespawnTime = 1f;
+            Frames(90);
+            Assert.Equal("Coward", Assert.IsType<GameOverScreen>(Screen).Reason);
+        }
+
+        [Fact]
+        public void PoliceCloseToASlowPlayerFillBusted()
+        {
+            IntoLevel();
+            Car.transform.position = new Vector3(0f, 0.05f, 50f);
+            Frames(5);
+            PoliceController.Instance.Add(2f);
+            FramesUntil(() => PoliceController.Instance.PoliceCars.Count > 0, 120);
+            Assert.True(PoliceController.Instance.WantedStars[0].Active);
+            FramesUntil(() => Screen is GameOverScreen, 1500);
+            Assert.Equal(1f, PoliceController.Instance.Busted);
+            Assert.Equal("Busted", ((GameOverScreen)Screen).Reason);
+        }
+
+        [Fact]
+        public void TrafficFollowsTheSplineOfItsLane()
+        {
+            IntoLevel();
+            FramesUntil(() => Object.FindObjectsOfType<SplineCar>().Any(c => !(c is PoliceCar)), 600);
+            var car = Object.FindObjectsOfType<SplineCar>().First(c => !(c is PoliceCar));
+            float z = car.transform.position.z;
+            Frames(120);
+            Assert.InRange(car.transform.position.x, 2f, 4f);
+            Assert.True(car.transform.position.z > z + 5f);
+            Assert.NotNull(car.Spline);
+        }
+
+        [Fact]
+        public void TheHatScreenLetsPlayOnlyWithNoHatOrAnOwnedOne()
+        {
+            ToMainMenu();
+            var store = ServiceManager.Instance.StoreService;
+            var coins = store.AddCoins(20).Then(r => store.RefreshStores());
+            FramesUntil(() => coins.State == PromiseState.Resolved);
+            Click("PlayButton");
+            Frames(30);
+            Click("Downtown");
+            Frames(30);
+            Click("NextButton");
+            Frames(40);
+            var screen = Assert.IsType<ChooseAttachmentScreen>(Screen);
+            Assert.Equal("No hat", screen.AttachmentNameText.text);
+            Assert.True(screen.PlayButton.interactable);
+
+            Click("NextButton");
+            Frames(30);
+            Assert.Equal("Traffic Cone", screen.AttachmentNameText.text);
+            Assert.Equal("10", screen.PriceText.text);
+            Assert.Equal("Buy", Label(screen.BuyButton));
+            Assert.False(screen.PlayButton.interactable);
+            Assert.NotNull(PlayerMenuSpawn.Instance.Car.Attachments[AttachmentSlot.Hat]);
+
+            Click("BuyButton");
+            FramesUntil(() => Label(screen.BuyButton) == "Owned");
+            Assert.True(screen.PlayButton.interactable);
+            Assert.Equal(10, store.GetCurrency());
+
+            Click("NextButton");
+            Frames(30);
+            Click("NextButton");
+            Frames(30);
+            Assert.Equal("Crown", screen.AttachmentNameText.text);
+            Assert.Equal("Not enough coins", Label(screen.BuyButton));
+            Assert.False(screen.PlayButton.interactable);
+
+            Click("PreviousButton");
+            Frames(30);
+            Click("PreviousButton");
+            Frames(30);
+            Click("PlayButton");
+            FramesUntil(() => Screen is GameScreen, 900);
+            Frames(10);
+            Assert.Equal("Traffic Cone", Car.Attachments[AttachmentSlot.Hat].Name);
+        }
+    }
+}
