@@ -86,23 +86,6 @@ namespace Example
                 position.Default = i == 0;
                 position.Index = i;
             }
-            // In game: groups that follow the player car.
-            var groups = new[]
-            {
-                CameraPosition.CameraPositionGroup.CarIngame, CameraPosition.CameraPositionGroup.CarSlomo,
-                CameraPosition.CameraPositionGroup.CarPaused, CameraPosition.CameraPositionGroup.CarDead
-            };
-            for (int i = 0; i < groups.Length; i++)
-            {
-                var position = new GameObject(groups[i].ToString()).AddComponent<CameraPosition>();
-                position.transform.SetParent(positions, false);
-                position.Name = groups[i].ToString();
-                position.Group = groups[i];
-                position.RelativeOffset = new Vector3(0f, 3f + i, -8f - 2f * i);
-                position.RelativeLookAtOffset = new Vector3(0f, 1f, 2f);
-                position.MoveInterpolation = position.LookInterpolation = 0.05f;
-                position.Index = 10 + i;
-            }
         }
 
         static void Managers()

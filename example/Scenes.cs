@@ -182,6 +182,25 @@ namespace Example
             zone.Timescale = 0.3f;
             zone.Duration = 1f;
 
+            // Camera positions following the player car, in game by default.
+            var groups = new[]
+            {
+                CameraPosition.CameraPositionGroup.CarIngame, CameraPosition.CameraPositionGroup.CarSlomo,
+                CameraPosition.CameraPositionGroup.CarPaused, CameraPosition.CameraPositionGroup.CarDead
+            };
+            for (int i = 0; i < groups.Length; i++)
+            {
+                var position = new GameObject(groups[i].ToString()).AddComponent<CameraPosition>();
+                position.transform.SetParent(root, false);
+                position.Name = groups[i].ToString();
+                position.Group = groups[i];
+                position.Default = i == 0;
+                position.RelativeOffset = new Vector3(0f, 3f + i, -8f - 2f * i);
+                position.RelativeLookAtOffset = new Vector3(0f, 1f, 2f);
+                position.MoveInterpolation = position.LookInterpolation = 0.05f;
+                position.Index = 10 + i;
+            }
+
             var intro = new GameObject("Intro").AddComponent<CameraIntro>();
             intro.transform.SetParent(root, false);
             intro.AutoFinish = true;
