@@ -132,6 +132,8 @@ namespace Example
             pools.PowerupPrefabs.Add(Parts.Fuel);
             pools.PropPrefabs.Add(Parts.Bin);
             pools.GoalPrefabs.Add(Parts.Checkpoint);
+            pools.GoalPrefabs.Add(Parts.BusStop);
+            pools.GoalPrefabs.Add(Parts.Target);
 
             var factory = new GameObject("Effects").AddComponent<EffectsFactory>();
             factory.ExplosionLayers = Layers.Mask(Layers.Player, Layers.Traffic, Layers.Pedestrian, Layers.Prop);

@@ -39,6 +39,8 @@ namespace Example
         public static Fuel Fuel;
         public static Prop Bin;
         public static PassGoal Checkpoint;
+        public static ParkGoal BusStop;
+        public static PedestrianGoal Target;
 
         /// <summary>The hats the store sells: catalog id, name, price in coins.</summary>
         public static readonly (string Id, string Name, uint Price)[] HatItems =
@@ -58,6 +60,7 @@ namespace Example
             Hats.Add(Hat(HatItems[1].Id, HatItems[1].Name).Ability<Fire>(a =>
             {
                 a.Barrel = Engine.Prefab("Barrel", a.transform).transform;
+                a.Barrel.localPosition = new Vector3(0f, -0.8f, 0f);
                 a.Barrel.localRotation = Quaternion.Euler(0f, 180f, 0f);
                 a.BarrelLength = 2.5f;
                 a.Projectile = Rocket();
@@ -79,7 +82,23 @@ namespace Example
             Fuel = Pickup<Fuel>("Fuel");
             Fuel.Amount = 50f;
             Bin = BinProp("Bin");
-            Checkpoint = Goal("Checkpoint");
+            Checkpoint = Goal<PassGoal>("Checkpoint", new Vector3(12f, 4f, 2f));
+            Checkpoint.Text = "Pass the checkpoint";
+            Checkpoint.Timed = true;
+            BusStop = Goal<ParkGoal>("Bus Stop", new Vector3(6f, 4f, 6f));
+            BusStop.Text = "Pick up the passengers";
+            BusStop.ParkDuration = 1f;
+            BusStop.SpeedLimit = 2f;
+            BusStop.PedestrianRange = 8f;
+            BusStop.PedestrianMask = Layers.Mask(Layers.Pedestrian);
+            BusStop.PedestrianCompleteLines = new[] { "Thanks for the ride!" };
+            BusStop.DeliveringLine = "Boarding...";
+            BusStop.SlomoChance = 0f;
+            Target = Goal<PedestrianGoal>("Target", new Vector3(2f, 4f, 2f));
+            Target.Text = "Take out the mime";
+            Target.SlomoChance = 0f;
+            Target.Payload = Walker("Mime").transform;
+            Target.Payload.SetParent(Target.transform, false);
         }
 
         public static GameObject Box(string name, Transform parent, Vector3 size, Vector3 position, bool trigger = false, bool asset = true)
@@ -145,6 +164,14 @@ namespace Example
             car.FirePrefabs = new[] { Particle("Fire") };
             car.DamagePrefabs = new[] { Particle("Dents") };
             car.DialogColor = Color.white;
+            if (typeof(T) == typeof(PlayerCar))
+            {
+                var intro = go.AddComponent<Crossing.Levels.Dialogs.IntroDialog>();
+                intro.MinSpeakTime = 1f;
+                intro.MaxSpeakTime = 2f;
+                intro.Lines = new[] { "Nice day for a drive." };
+                intro.ExitLines = new[] { "Let's go!" };
+            }
             car.HitLines = new[] { "Hey!", "My paint!" };
             var player = car as PlayerCar;
             if (player != null)
@@ -260,6 +287,10 @@ namespace Example
             walker.DissapearDelay = 3f;
             walker.Speaks = true;
             walker.IdleLines = new[] { "Nice weather.", "Where's my bus?" };
+            walker.CarEnterLines = new[] { "Drive!" };
+            walker.CarIdleLines = new[] { "Are we there yet?" };
+            walker.CarPedestrianCollisionLines = new[] { "Watch the pedestrians!" };
+            walker.CarCarCollisionLines = new[] { "My neck!" };
             walker.DieLines = new[] { "Ouch!" };
             walker.IdleSpeakMinTime = 2f;
             walker.IdleSpeakMaxTime = 5f;
@@ -298,18 +329,17 @@ namespace Example
             return prop;
         }
 
-        static PassGoal Goal(string name)
+        /// <summary>A goal: its trigger area, title, score, coins and time.</summary>
+        static T Goal<T>(string name, Vector3 size) where T : Goal
         {
-            var go = Box(name, null, new Vector3(12f, 4f, 2f), new Vector3(0f, 2f, 0f), true);
+            var go = Box(name, null, size, new Vector3(0f, size.y / 2f, 0f), true);
             go.layer = Layers.Zone;
-            var goal = go.AddComponent<PassGoal>();
+            var goal = go.AddComponent<T>();
             goal.Name = name;
-            goal.Text = "Pass the checkpoint";
-            goal.TitleLine = "Checkpoint";
+            goal.TitleLine = name;
             goal.Score = 250;
-            goal.ScoreText = "Checkpoint";
+            goal.ScoreText = name;
             goal.Coins = 5;
-            goal.Timed = true;
             goal.MinTimeToComplete = 20;
             goal.MaxTimeToComplete = 30;
             return goal;

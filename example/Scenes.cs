@@ -2,6 +2,8 @@ using System.Collections.Generic;
 using Crossing;
 using Crossing.Cameras;
 using Crossing.Levels;
+using Crossing.Levels.Dialogs;
+using Crossing.Levels.Pedestrians;
 using Crossing.Levels.Generators;
 using Crossing.Levels.Goals;
 using Crossing.Levels.Traffic;
@@ -78,7 +80,7 @@ namespace Example
 
         /// <summary>One straight road section: ground, the zones of the section, a spline for
         /// traffic, spawners, and placeholders for a pedestrian, pick-ups, a prop and a goal.</summary>
-        static InfiniteLevelModule Module()
+        static InfiniteLevelModule Module(LevelInfo info)
         {
             var module = Engine.Prefab("Road").AddComponent<InfiniteLevelModule>();
             var t = module.transform;
@@ -113,7 +115,14 @@ namespace Example
             Placeholder<PowerupPlaceholder>(t, Parts.Coin.Name, new Vector3(0f, 0.75f, 12f));
             Placeholder<PowerupPlaceholder>(t, Parts.Fuel.Name, new Vector3(2f, 0.75f, 30f));
             Placeholder<PropPlaceholder>(t, Parts.Bin.Name, new Vector3(-5f, 0f, 25f));
-            module.GoalPlaceholders.Add(Placeholder<GoalPlaceholder>(t, Parts.Checkpoint.Name, new Vector3(0f, 0f, 38f)));
+            // Downtown has checkpoints; the docks have a bus stop or a target in each section.
+            if (info == Levels[0])
+                module.GoalPlaceholders.Add(Placeholder<GoalPlaceholder>(t, Parts.Checkpoint.Name, new Vector3(0f, 0f, 38f)));
+            else
+            {
+                module.GoalPlaceholders.Add(Placeholder<GoalPlaceholder>(t, Parts.BusStop.Name, new Vector3(-4f, 0f, 20f)));
+                module.GoalPlaceholders.Add(Placeholder<GoalPlaceholder>(t, Parts.Target.Name, new Vector3(4f, 0f, 30f)));
+            }
             return module;
         }
 
@@ -149,7 +158,7 @@ namespace Example
 
             var generator = new GameObject("Generator").AddComponent<InfiniteLevelGenerator>();
             generator.transform.SetParent(root, false);
-            generator.Parts.Add(new InfiniteLevelSingleModulePart { Module = Module(), RepeatAnchor = true });
+            generator.Parts.Add(new InfiniteLevelSingleModulePart { Module = Module(info), RepeatAnchor = true });
             generator.SpawnAhead = 3;
             generator.DespawnModulesBehind = 2;
             generator.DespawnZonesBehind = 1;
@@ -199,6 +208,20 @@ namespace Example
                 position.RelativeLookAtOffset = new Vector3(0f, 1f, 2f);
                 position.MoveInterpolation = position.LookInterpolation = 0.05f;
                 position.Index = 10 + i;
+            }
+
+            if (info == Levels[0])
+            {
+                // A hitchhiker who gets in when the level starts, and his boss.
+                var story = new GameObject("Uncle Bing").AddComponent<UncleBing>();
+                story.transform.SetParent(root, false);
+                story.Guy = Object.Instantiate(Parts.Pedestrian, new Vector3(3f, 0f, 8f), Quaternion.identity, root);
+                story.Guy.name = "Bing";
+                var talk = story.Guy.gameObject.AddComponent<ScriptedDialog>();
+                talk.Lines.Add(new ScriptedDialog.ScriptedDialogLine { Line = "Hey, give me a lift!", Duration = 1f, Delay = 2f });
+                talk.Loops = true;
+                story.Boss = Object.Instantiate(Parts.Pedestrian, new Vector3(-3f, 0f, 12f), Quaternion.identity, root);
+                story.Boss.name = "Boss";
             }
 
             var intro = new GameObject("Intro").AddComponent<CameraIntro>();

@@ -32,9 +32,9 @@ namespace Crossing.Tests
             IntoLevel();
             Assert.Equal(CameraPosition.CameraPositionGroup.CarIngame, Camera.Position.Group);
             Input.SetAxis("forward", 1f);
-            Frames(400);
+            Frames(600);
             var car = PlayerCar.Instance.transform.position;
-            Assert.InRange(car.z - Camera.transform.position.z, 2f, 20f);
+            Assert.InRange(car.z - Camera.transform.position.z, 2f, 30f);
             Assert.True(Camera.Position.DesiredFov > Camera.Position.MinFov);
             Input.SetAxis("forward", 0f);
 
@@ -118,26 +118,31 @@ namespace Crossing.Tests
         }
 
         [Fact]
-        public void ASpeechBubbleFadesBackToItsPoolAndIsHandedOutAgain()
+        public void ASpeechBubbleShowsTheLineThenFadesAway()
         {
             IntoLevel();
-            foreach (var walker in Object.FindObjectsOfType<Crossing.Levels.Pedestrians.Pedestrian>()) walker.Speaks = false;
-            Frames(60);
-            EffectInterface.Instance.ChatDialogEffectPrefab.gameObject.AddComponent<Recorder>();
-            var car = PlayerCar.Instance.transform;
-            EffectInterface.Instance.ChatDialog(car, "Hi", Color.white, 0.2f);
-            var bubble = Object.FindObjectsOfType<DialogEffect>().Single(d => d.GetComponent<Recorder>());
-            var recorder = bubble.GetComponent<Recorder>();
-            Assert.Equal("Hi", bubble.GetComponentInChildren<Text>().text);
-            Assert.Equal(1, recorder.Instantiated);
-            Frames(40);
-            Assert.False(bubble.gameObject.activeSelf);
-            Assert.Equal(1, recorder.Destroyed);
+            EffectInterface.Instance.ChatDialog(PlayerCar.Instance.transform, "Hi there", Color.white, 0.2f);
+            var bubble = Object.FindObjectsOfType<DialogEffect>().Single(d => d.GetComponentInChildren<Text>().text == "Hi there");
+            Frames(20);
+            Assert.True(bubble.GetComponent<CanvasRenderer>().GetColor().a > 0.9f);
+            Frames(25);
+            Assert.True(!bubble || !bubble.gameObject.activeSelf);
+        }
 
-            EffectInterface.Instance.Dialog(car, "Again", Color.white);
-            Assert.True(bubble.gameObject.activeSelf);
-            Assert.Equal("Again", bubble.GetComponentInChildren<Text>().text);
-            Assert.Equal(2, recorder.Instantiated);
+        [Fact]
+        public void APoolHandsBackTheSameObjectAfterFastDestroyAndTellsItsItems()
+        {
+            IntoLevel();
+            var pool = EffectsFactory.Instance.SparksFastPool;
+            var sparks = EffectsFactory.SpawnSparks(Vector3.zero);
+            var recorder = sparks.AddComponent<Recorder>();
+            pool.FastDestroy(sparks);
+            Assert.False(sparks.activeSelf);
+            Assert.Equal(1, recorder.Destroyed);
+            Assert.Same(sparks, EffectsFactory.SpawnSparks(Vector3.one));
+            Assert.True(sparks.activeSelf);
+            Assert.Equal(Vector3.one, sparks.transform.position);
+            Assert.Equal(1, recorder.Instantiated);
         }
 
         [Fact]

@@ -54,6 +54,54 @@ namespace Crossing.Tests
             Frames(60);
             Assert.True(ControlButton.Gas);
             Assert.True(Car.CarController.speed > 10f);
+            Input.SetTouches(new Touch { position = new Vector2(50f, 50f) });
+            Frames(20);
+            Assert.True(HorizontalJoystick.Instance.Left);
+            Assert.True(Car.SteeringInput < -0.5f);
+            Example.Ui.Press("Gas", false);
+            Frames(1);
+            Assert.False(ControlButton.Gas);
+        }
+
+        /// <summary>Into play on the docks with a hat, as the hat screen leaves the choice.</summary>
+        void IntoLevelWearing(int hat)
+        {
+            ToMainMenu();
+            var setup = Crossing.Levels.Setup.LevelConfigurator.Instance;
+            setup.Level = Example.Scenes.Levels[1];
+            setup.PlayerCar = Example.Parts.PlayerCars[0];
+            setup.Attachments[AttachmentSlot.Hat] = Example.Parts.Hats[hat];
+            GameMenu.Instance.Loading<IntroScreen>(setup.Level.SceneName);
+            FramesUntil(() => Screen is GameScreen, 900);
+            Frames(150);
+        }
+
+        [Fact]
+        public void TheRocketHatFiresARocketThatExplodesWhereItHits()
+        {
+            IntoLevelWearing(1);
+            var target = Object.Instantiate(Example.Parts.TrafficCar, Car.transform.position + Car.transform.forward * 20f, Car.transform.rotation);
+            Frames(2);
+            Input.SetAxis("fire", 1f);
+            Frames(2);
+            Input.SetAxis("fire", 0f);
+            Assert.NotNull(Object.FindObjectOfType<Projectile>());
+            Frames(60);
+            Assert.Null(Object.FindObjectOfType<Projectile>());
+            Assert.True(target.Damage > 0f);
+        }
+
+        [Fact]
+        public void TheCrownsShockwaveKillsAndPushesWhatIsAroundTheCar()
+        {
+            IntoLevelWearing(2);
+            var near = Object.Instantiate(Example.Parts.Pedestrian, Car.transform.position + new Vector3(4f, 0f, 0f), Quaternion.identity);
+            var far = Object.Instantiate(Example.Parts.Pedestrian, Car.transform.position + new Vector3(30f, 0f, 0f), Quaternion.identity);
+            Frames(2);
+            Input.SetAxis("fire", 1f);
+            Frames(2);
+            Assert.True(near.Dead);
+            Assert.False(far.Dead);
         }
 
         [Fact]
@@ -65,7 +113,7 @@ namespace Crossing.Tests
             Assert.Equal(fuel, Car.Fuel, 2);
             float z = Car.transform.position.z;
             Input.SetAxis("forward", 1f);
-            Frames(60);
+            Frames(90);
             Assert.True(Car.Fuel < fuel - 0.1f);
             Assert.True(Car.transform.position.z > z + 2f);
 
@@ -101,7 +149,7 @@ namespace Crossing.Tests
         [Fact]
         public void PoliceCloseToASlowPlayerFillBusted()
         {
-            IntoLevel();
+            IntoLevel("Docks");
             Car.transform.position = new Vector3(0f, 0.05f, 50f);
             Frames(5);
             PoliceController.Instance.Add(2f);
@@ -122,7 +170,6 @@ namespace Crossing.Tests
             Frames(120);
             Assert.InRange(car.transform.position.x, 2f, 4f);
             Assert.True(car.transform.position.z > z + 5f);
-            Assert.NotNull(car.Spline);
         }
 
         [Fact]

@@ -14,12 +14,16 @@ namespace Crossing.Tests
     /// </summary>
     public abstract class GameTest : IDisposable
     {
+        /// <summary>The same draws each run, so a failure can be run again.</summary>
+        protected static int Seed = 1;
+
         protected readonly string DataPath = Path.Combine(Path.GetTempPath(), "crossing-tests", Guid.NewGuid().ToString("N"));
 
         protected GameTest()
         {
             Environment.SetEnvironmentVariable("CROSSING_DATA", DataPath);
             Engine.Reset();
+            UnityEngine.Random.InitState(Seed);
         }
 
         protected void Start()

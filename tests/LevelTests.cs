@@ -93,7 +93,7 @@ namespace Crossing.Tests
         [Fact]
         public void DrivingIntoACoinOrFuelPicksItUp()
         {
-            IntoLevel();
+            IntoLevel("Docks");
             var coin = Object.FindObjectsOfType<Coin>().OrderBy(c => c.transform.position.z).Last();
             int coins = LevelScore.Instance.Coins;
             MoveCar(coin.transform.position - Vector3.up * 0.7f);
@@ -130,6 +130,53 @@ namespace Crossing.Tests
             Assert.True(skipped.Failed);
             Assert.False(skipped.Completed);
             Assert.Same(skipped, failed);
+        }
+
+        /// <summary>Drives on, section by section, until a goal of the kind is in play.</summary>
+        static T GoalAhead<T>() where T : Goal
+        {
+            for (int i = 0; i < 8 && Object.FindObjectOfType<T>() == null; i++)
+                MoveCar(Car.transform.position + new Vector3(0f, 0f, 40f));
+            Frames(10);
+            return Object.FindObjectsOfType<T>().OrderBy(g => g.transform.position.z).Last();
+        }
+
+        [Fact]
+        public void ParkingAtABusStopPicksUpItsPassengers()
+        {
+            IntoLevel("Docks");
+            var stop = GoalAhead<ParkGoal>();
+            int coins = LevelScore.Instance.Coins;
+            Car.Rigidbody.velocity = Vector3.zero;
+            MoveCar(stop.transform.position);
+            Assert.True(stop.PlayerIsParking);
+            FramesUntil(() => stop.Completed, 300);
+            Assert.True(LevelScore.Instance.Coins > coins + 5);
+        }
+
+        [Fact]
+        public void KillingTheTargetCompletesItsGoal()
+        {
+            IntoLevel("Docks");
+            var goal = GoalAhead<PedestrianGoal>();
+            var mime = goal.GetComponentInChildren<Pedestrian>() ?? goal.Payload.GetComponentInChildren<Pedestrian>();
+            Car.Rigidbody.velocity = Vector3.forward * 15f;
+            MoveCar(mime.transform.position - new Vector3(0f, 0f, 2.5f));
+            Frames(5);
+            Assert.True(mime.Dead);
+            Assert.True(goal.Completed);
+            Assert.False(goal.Failed);
+        }
+
+        [Fact]
+        public void TheHitchhikerRidesInThePlayersCar()
+        {
+            IntoLevel();
+            var bing = Object.FindObjectsOfType<Pedestrian>().Single(p => p.name == "Bing");
+            Assert.Same(Car, bing.CurrentCar);
+            Assert.Contains(bing, Car.Passangers);
+            Assert.Same(Car.transform, bing.transform.parent);
+            Assert.Null(bing.GetComponent<Crossing.Levels.Dialogs.ScriptedDialog>());
         }
 
         [Fact]

@@ -46,7 +46,7 @@ public class RCCCarControllerV2 : MonoBehaviour
             v = Mathf.MoveTowards(v, top * drive, accel * drive * dt);
             v = Mathf.MoveTowards(v, 0f, accel * 2f * brake * dt);
         }
-        v = Mathf.MoveTowards(v, 0f, (accel * 3f * Mathf.Clamp01(handbrakeInput) + accel * 0.05f) * dt);
+        v = Mathf.MoveTowards(v, 0f, (accel * 3f * Mathf.Clamp01(handbrakeInput) + accel * 0.3f) * dt);
         // A bicycle model: the front wheels at the steering angle turn the car about its rear axle.
         float wheels = Mathf.Clamp(steerInput, -1f, 1f) * steerAngle * Mathf.Deg2Rad;
         float yaw = v * Mathf.Tan(wheels) / WheelBase * Mathf.Rad2Deg * dt;

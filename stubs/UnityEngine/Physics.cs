@@ -91,14 +91,14 @@ namespace UnityEngine
         public void AddRelativeTorque(Vector3 t, ForceMode mode = ForceMode.Force) { AddTorque(transform.TransformDirection(t), mode); }
         public void AddRelativeTorque(float x, float y, float z, ForceMode mode = ForceMode.Force) { AddRelativeTorque(new Vector3(x, y, z), mode); }
 
-        /// <summary>A push away from the centre that falls off linearly to nothing at the radius.</summary>
+        /// <summary>A push away from the centre that falls off linearly to nothing at the radius; none at the centre itself.</summary>
         public void AddExplosionForce(float explosionForce, Vector3 explosionPosition, float explosionRadius, float upwardsModifier = 0f, ForceMode mode = ForceMode.Force)
         {
             var d = transform.position - (explosionPosition - Vector3.up * upwardsModifier);
             float distance = d.magnitude;
             if (explosionRadius > 0f && distance > explosionRadius) return;
             float falloff = explosionRadius > 0f ? 1f - distance / explosionRadius : 1f;
-            AddForce((distance > 0f ? d / distance : Vector3.up) * explosionForce * falloff, mode);
+            AddForce(d.normalized * explosionForce * falloff, mode);
         }
     }
 
