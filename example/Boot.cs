@@ -264,7 +264,17 @@ namespace Example
             game.TotalScoreCountSpeed = 10f;
             game.ScoreAddOffset = game.CoinAddOffset = 1.5f;
             game.StarActiveTween = new GoTweenSetup { Duration = 0.3f };
-            game.NavigationArrows = new Crossing.Interface.Navigation.NavigationArrow[0];
+            // Arrows at the car that point to the nearest goal and police car.
+            var goalArrow = Ui.Node("Goal Arrow", game.transform, true);
+            goalArrow.AddComponent<Image>();
+            var policeArrow = Ui.Node("Police Arrow", game.transform, true);
+            policeArrow.AddComponent<Image>();
+            game.NavigationArrows = new Crossing.Interface.Navigation.NavigationArrow[]
+            {
+                goalArrow.AddComponent<Crossing.Interface.Navigation.GoalArrow>(),
+                policeArrow.AddComponent<Crossing.Interface.Navigation.PoliceArrow>()
+            };
+            foreach (var arrow in game.NavigationArrows) arrow.OriginDistance = 6f;
             game.StarActiveColor = Color.yellow;
             game.StarInactiveColor = Color.gray;
             for (int i = 0; i < 3; i++)

@@ -21,7 +21,6 @@ namespace PlayFab
 
     public class PlayFabError
     {
-        public int HttpCode = 400;
         public PlayFabErrorCode Error;
         public string ErrorMessage;
         public override string ToString() { return Error + ": " + ErrorMessage; }

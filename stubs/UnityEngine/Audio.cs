@@ -19,7 +19,6 @@ namespace UnityEngine
         public AudioClip clip;
         public float volume = 1f;
         public bool loop;
-        public bool playOnAwake = true;
         public Audio.AudioMixerGroup outputAudioMixerGroup;
 
         /// <summary>Playing from Play until the clip's length has passed in real time, or forever when looping.</summary>

@@ -44,7 +44,6 @@ namespace UnityEngine
             if (IsNull(obj)) return;
             Engine.pendingDestroy.Add(new KeyValuePair<Object, float>(obj, Time.time + t));
         }
-        public static void DestroyImmediate(Object obj) { Engine.DestroyNow(obj); }
         public static void DontDestroyOnLoad(Object target)
         {
             var go = target as GameObject ?? (target as Component)?.gameObject;
@@ -93,7 +92,6 @@ namespace UnityEngine
         }
         public int layer { get; set; }
         public string tag { get; set; } = "Untagged";
-        public bool isStatic { get; set; }
         public bool CompareTag(string t) { return tag == t; }
         public SceneManagement.Scene scene { get { return new SceneManagement.Scene(sceneData); } }
 
@@ -180,7 +178,6 @@ namespace UnityEngine
 
     public class MonoBehaviour : Behaviour
     {
-        public bool useGUILayout { get; set; }
 
         public Coroutine StartCoroutine(IEnumerator routine)
         {
@@ -196,9 +193,7 @@ namespace UnityEngine
         {
             foreach (var c in Engine.coroutines) if (c.owner == this && c.stack.Count > 0 && c.stack.Last() == routine) c.done = true;
         }
-        public void StopAllCoroutines() { Engine.StopCoroutines(this); }
 
-        public static void print(object message) { Debug.Log(message); }
     }
 
     public class ScriptableObject : Object

@@ -57,7 +57,6 @@ namespace UnityEngine
         internal Vector3 force, impulse, lastChange;
         public float mass = 1f;
         public float drag;
-        public float angularDrag = 0.05f;
         public bool useGravity = true;
         public bool isKinematic;
         public bool detectCollisions = true;

@@ -12,11 +12,8 @@ namespace UnityEngine
     public sealed class Camera : Behaviour
     {
         public float fieldOfView = 60f;
-        public float nearClipPlane = 0.3f;
-        public float farClipPlane = 1000f;
         public bool hdr;
         public RenderTexture targetTexture;
-        public int cullingMask = -1;
         public float depth;
 
         public int pixelWidth { get { return targetTexture != null ? targetTexture.width : Screen.width; } }
@@ -43,20 +40,6 @@ namespace UnityEngine
             var v = WorldToViewportPoint(position);
             return new Vector3(v.x * pixelWidth, v.y * pixelHeight, v.z);
         }
-
-        public Vector3 ViewportToWorldPoint(Vector3 p)
-        {
-            float tan = Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
-            var local = new Vector3((p.x * 2f - 1f) * p.z * tan * aspect, (p.y * 2f - 1f) * p.z * tan, p.z);
-            return transform.position + transform.rotation * local;
-        }
-
-        public Ray ViewportPointToRay(Vector3 p)
-        {
-            return new Ray(transform.position, ViewportToWorldPoint(new Vector3(p.x, p.y, 1f)) - transform.position);
-        }
-
-        public Ray ScreenPointToRay(Vector3 p) { return ViewportPointToRay(new Vector3(p.x / pixelWidth, p.y / pixelHeight, 0f)); }
 
         /// <summary>Renders a blank frame into the target texture.</summary>
         public void Render()
@@ -96,9 +79,6 @@ namespace UnityEngine
         }
 
         public Color32[] GetPixels32() { return (Color32[])pixels.Clone(); }
-        public void SetPixels32(Color32[] colors) { pixels = (Color32[])colors.Clone(); }
-        public Color GetPixel(int x, int y) { return pixels[y * width + x]; }
-        public void SetPixel(int x, int y, Color c) { pixels[y * width + x] = c; }
 
         /// <summary>Reads the active render texture, which is a blank (black) frame here.</summary>
         public void ReadPixels(Rect source, int destX, int destY)
@@ -160,7 +140,6 @@ namespace UnityEngine
 
         public bool enabled { get { return m_Enabled; } set { m_Enabled = value; } }
         public bool isVisible { get { return m_Enabled && gameObject.activeInHierarchy; } }
-        public Material sharedMaterial { get { return m_SharedMaterial; } set { m_SharedMaterial = value; instance = null; } }
 
         /// <summary>Reading it gives this renderer its own copy of the material.</summary>
         public Material material

@@ -190,9 +190,7 @@ namespace UnityEngine
 
     public struct Touch
     {
-        public int fingerId { get; set; }
         public Vector2 position { get; set; }
-        public Vector2 deltaPosition { get; set; }
         public TouchPhase phase { get; set; }
     }
 
@@ -205,14 +203,10 @@ namespace UnityEngine
         public static Vector3 mousePosition { get; private set; }
         public static Vector3 acceleration { get; private set; }
         public static Touch[] touches { get; private set; } = new Touch[0];
-        public static int touchCount { get { return touches.Length; } }
-        public static Touch GetTouch(int index) { return touches[index]; }
 
         public static void SetAxis(string name, float value) { axes[name] = value; }
         public static void SetKey(KeyCode key, bool down) { if (down) keys.Add(key); else keys.Remove(key); }
-        public static void SetMouse(Vector3 position) { mousePosition = position; }
         public static void SetTouches(params Touch[] value) { touches = value; }
-        public static void SetAcceleration(Vector3 value) { acceleration = value; }
 
         internal static void BeginFrame()
         {
@@ -230,10 +224,8 @@ namespace UnityEngine
         }
 
         public static float GetAxis(string name) { float v; return axes.TryGetValue(name, out v) ? v : 0f; }
-        public static float GetAxisRaw(string name) { return GetAxis(name); }
         public static bool GetKey(KeyCode key) { return frameKeys.Contains(key); }
         public static bool GetKeyDown(KeyCode key) { return frameKeys.Contains(key) && !lastFrameKeys.Contains(key); }
-        public static bool GetKeyUp(KeyCode key) { return !frameKeys.Contains(key) && lastFrameKeys.Contains(key); }
         public static bool GetMouseButton(int button) { return GetKey(KeyCode.Mouse0 + button); }
         public static bool GetMouseButtonDown(int button) { return GetKeyDown(KeyCode.Mouse0 + button); }
     }

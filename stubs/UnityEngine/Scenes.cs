@@ -12,7 +12,6 @@ namespace UnityEngine
         internal int startFrame;
         public bool isDone { get; internal set; }
         public float progress { get { return isDone ? 1f : 0f; } }
-        public bool allowSceneActivation { get; set; } = true;
     }
 }
 
@@ -26,7 +25,6 @@ namespace UnityEngine.SceneManagement
         internal Scene(SceneData data) { this.data = data; }
         public string name { get { return data == null ? null : data.name; } }
         public bool isLoaded { get { return data != null && data.isLoaded; } }
-        public bool IsValid() { return data != null; }
         public int handle { get { return data == null ? 0 : data.handle; } }
         public GameObject[] GetRootGameObjects()
         {
@@ -39,8 +37,6 @@ namespace UnityEngine.SceneManagement
     {
         internal static readonly List<AsyncOperation> pending = new List<AsyncOperation>();
 
-        public static int sceneCount { get { return Engine.scenes.Count; } }
-        public static Scene GetActiveScene() { return new Scene(Engine.ActiveScene); }
         public static bool SetActiveScene(Scene scene)
         {
             if (!scene.isLoaded) return false;

@@ -7,12 +7,10 @@ using UnityEngine.EventSystems;
 
 namespace UnityEngine
 {
-    public enum RenderMode { ScreenSpaceOverlay = 0, ScreenSpaceCamera = 1, WorldSpace = 2 }
 
     public sealed class Canvas : Behaviour
     {
         public Camera worldCamera { get; set; }
-        public RenderMode renderMode { get; set; }
         public int sortingOrder { get; set; }
         public int sortingLayerID { get; set; }
         public bool overrideSorting { get; set; }
@@ -23,7 +21,6 @@ namespace UnityEngine
         [SerializeField] Color color = Color.white;
         public Color GetColor() { return color; }
         public void SetColor(Color value) { color = value; }
-        public float GetAlpha() { return color.a; }
         public void SetAlpha(float alpha) { color.a = alpha; }
     }
 
@@ -94,7 +91,6 @@ namespace UnityEngine.EventSystems
     {
         public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
         public Vector2 position { get; set; }
-        public int pointerId { get; set; }
     }
 
     public class EventSystem : UIBehaviour { }
@@ -137,7 +133,6 @@ namespace UnityEngine.UI
     {
         [SerializeField] Color m_Color = Color.white;
         public virtual Color color { get { return m_Color; } set { m_Color = value; } }
-        public bool raycastTarget = true;
         public RectTransform rectTransform { get { return transform as RectTransform; } }
         public CanvasRenderer canvasRenderer { get { return GetComponent<CanvasRenderer>(); } }
         public Canvas canvas { get { return GetComponentInParent<Canvas>(); } }
@@ -145,27 +140,20 @@ namespace UnityEngine.UI
 
     public abstract class MaskableGraphic : Graphic { }
 
-    public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
 
     public class Text : MaskableGraphic
     {
         [SerializeField] string m_Text = string.Empty;
         public virtual string text { get { return m_Text; } set { m_Text = value ?? string.Empty; } }
-        public int fontSize = 14;
-        public TextAnchor alignment;
     }
 
     public class Image : MaskableGraphic
     {
         public Sprite sprite;
-        public float fillAmount = 1f;
-        public bool preserveAspect;
     }
 
     public class Shadow : MonoBehaviour
     {
-        public Color effectColor = new Color(0f, 0f, 0f, 0.5f);
-        public Vector2 effectDistance = new Vector2(1f, -1f);
     }
 
     public class Selectable : UIBehaviour
@@ -173,7 +161,6 @@ namespace UnityEngine.UI
         [SerializeField] bool m_Interactable = true;
         public bool interactable { get { return m_Interactable; } set { m_Interactable = value; } }
         public bool IsInteractable() { return m_Interactable; }
-        public Graphic targetGraphic;
     }
 
     public class Button : Selectable
