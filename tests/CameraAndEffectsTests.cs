@@ -49,13 +49,7 @@ namespace Crossing.Tests
         [Fact]
         public void TheIntroVisitsItsWaypointsAndEndsInTheGame()
         {
-            ToMainMenu();
-            Click("PlayButton");
-            Frames(30);
-            Click("Downtown");
-            Frames(30);
-            Click("NextButton");
-            Frames(40);
+            ToHatChoice("Downtown");
             Click("PlayButton");
             FramesUntil(() => Screen is IntroScreen);
             var intro = Camera.Intro;

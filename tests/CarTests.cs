@@ -20,11 +20,7 @@ namespace Crossing.Tests
         [Fact]
         public void TheCarChoiceCyclesTheCarsAndSpawnsEachInTheShowroom()
         {
-            ToMainMenu();
-            Click("PlayButton");
-            Frames(30);
-            Click("Downtown");
-            Frames(30);
+            ToCarChoice();
             var screen = Assert.IsType<ChooseCarScreen>(Screen);
             Assert.Equal("Hatchback", screen.CarNameText.text);
             Click("RightButton");
@@ -179,12 +175,9 @@ namespace Crossing.Tests
             var store = ServiceManager.Instance.StoreService;
             var coins = store.AddCoins(20).Then(r => store.RefreshStores());
             FramesUntil(() => coins.State == PromiseState.Resolved);
-            Click("PlayButton");
-            Frames(30);
-            Click("Downtown");
-            Frames(30);
-            Click("NextButton");
-            Frames(40);
+            Engine.Reset();
+            ToHatChoice();
+            store = ServiceManager.Instance.StoreService;
             var screen = Assert.IsType<ChooseAttachmentScreen>(Screen);
             Assert.Equal("No hat", screen.AttachmentNameText.text);
             Assert.True(screen.PlayButton.interactable);

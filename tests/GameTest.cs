@@ -63,16 +63,28 @@ namespace Crossing.Tests
             Assert.IsType<MainScreen>(Screen);
         }
 
-        /// <summary>From the start into play on a level, with the first car and no hat.</summary>
-        protected void IntoLevel(string level = "Downtown")
+        /// <summary>From the start to the car choice for a level.</summary>
+        protected void ToCarChoice(string level = "Downtown")
         {
             ToMainMenu();
             Click("PlayButton");
             Frames(30);
             Click(level);
             Frames(30);
+        }
+
+        /// <summary>From the start to the hat choice, with the first car.</summary>
+        protected void ToHatChoice(string level = "Downtown")
+        {
+            ToCarChoice(level);
             Click("NextButton");
             Frames(40);
+        }
+
+        /// <summary>From the start into play on a level, with the first car and no hat.</summary>
+        protected void IntoLevel(string level = "Downtown")
+        {
+            ToHatChoice(level);
             Click("PlayButton");
             Frames(450);
             Assert.IsType<GameScreen>(Screen);

@@ -26,13 +26,7 @@ namespace Crossing.Tests
         [Fact]
         public void PlayLoadsTheLevelThroughItsIntoAndPauseMenuGoesBackToTheMenuScene()
         {
-            ToMainMenu();
-            Click("PlayButton");
-            Frames(30);
-            Click("Docks");
-            Frames(30);
-            Click("NextButton");
-            Frames(40);
+            ToHatChoice("Docks");
             Click("PlayButton");
             FramesUntil(() => Screen is IntroScreen);
             var intro = (IntroScreen)Screen;
