@@ -69,6 +69,11 @@ namespace Example
                     else Input.SetTouches();
                     Game.Frames(1);
                     break;
+                case "tilt":
+                    // The device's tilt: its acceleration's x, sideways.
+                    Input.SetAcceleration(new Vector3(float.Parse(w[1], CultureInfo.InvariantCulture), 0f, 0f));
+                    Game.Frames(1);
+                    break;
                 case "show":
                     Console.WriteLine(Ui.Show());
                     break;

@@ -59,6 +59,21 @@ namespace Crossing.Tests
             Assert.False(ControlButton.Gas);
         }
 
+        [Fact]
+        public void TheTiltControlsSteerByTheDevicesTilt()
+        {
+            Start();
+            Settings.Values.InputType = InputType.Gyro;
+            Settings.Save();
+            Engine.Reset();
+            IntoLevel();
+            Example.Ui.Press("Gas", true);
+            Input.SetAcceleration(new Vector3(0.4f, 0f, 0f));
+            Frames(60);
+            Assert.True(Car.CarController.speed > 10f);
+            Assert.True(Car.SteeringInput > 0.5f);
+        }
+
         /// <summary>Into play on the docks with a hat, as the hat screen leaves the choice.</summary>
         void IntoLevelWearing(int hat)
         {

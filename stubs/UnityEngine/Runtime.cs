@@ -207,6 +207,7 @@ namespace UnityEngine
         public static void SetAxis(string name, float value) { axes[name] = value; }
         public static void SetKey(KeyCode key, bool down) { if (down) keys.Add(key); else keys.Remove(key); }
         public static void SetTouches(params Touch[] value) { touches = value; }
+        public static void SetAcceleration(Vector3 value) { acceleration = value; }
 
         internal static void BeginFrame()
         {
