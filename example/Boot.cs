@@ -130,6 +130,7 @@ namespace Example
             pools.CarPrefabs.Add(Parts.TrafficCar);
             pools.PowerupPrefabs.Add(Parts.Coin);
             pools.PowerupPrefabs.Add(Parts.Fuel);
+            pools.PowerupPrefabs.Add(Parts.Wrench);
             pools.PropPrefabs.Add(Parts.Bin);
             pools.GoalPrefabs.Add(Parts.Checkpoint);
             pools.GoalPrefabs.Add(Parts.BusStop);

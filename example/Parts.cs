@@ -37,6 +37,7 @@ namespace Example
         public static Pedestrian Pedestrian;
         public static Coin Coin;
         public static Fuel Fuel;
+        public static Repair Wrench;
         public static Prop Bin;
         public static PassGoal Checkpoint;
         public static ParkGoal BusStop;
@@ -81,6 +82,8 @@ namespace Example
             Coin.ScoreText = "Coin";
             Fuel = Pickup<Fuel>("Fuel");
             Fuel.Amount = 50f;
+            Wrench = Pickup<Repair>("Wrench");
+            Wrench.Amount = 30f;
             Bin = BinProp("Bin");
             Checkpoint = Goal<PassGoal>("Checkpoint", new Vector3(12f, 4f, 2f));
             Checkpoint.Text = "Pass the checkpoint";

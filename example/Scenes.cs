@@ -114,6 +114,7 @@ namespace Example
             Placeholder<PedestrianPlaceholder>(t, Parts.Pedestrian.Name, new Vector3(-1f, 0f, 20f));
             Placeholder<PowerupPlaceholder>(t, Parts.Coin.Name, new Vector3(0f, 0.75f, 12f));
             Placeholder<PowerupPlaceholder>(t, Parts.Fuel.Name, new Vector3(2f, 0.75f, 30f));
+            Placeholder<PowerupPlaceholder>(t, Parts.Wrench.Name, new Vector3(-2f, 0.75f, 6f));
             Placeholder<PropPlaceholder>(t, Parts.Bin.Name, new Vector3(-5f, 0f, 25f));
             // Downtown has checkpoints; the docks have a bus stop or a target in each section.
             if (info == Levels[0])

@@ -134,6 +134,18 @@ namespace Crossing.Tests
         }
 
         [Fact]
+        public void ResetPutsTheCarBackAboveItsLane()
+        {
+            IntoLevel();
+            Car.transform.position = new Vector3(-5f, 0.05f, 30f);
+            Frames(2);
+            Input.SetAxis("reset", 1f);
+            Frames(5);
+            Assert.Equal(3f, Car.transform.position.x, 1);
+            Assert.True(Car.transform.position.y > 2f);
+        }
+
+        [Fact]
         public void DamagePastTheLimitExplodesTheCarWasted()
         {
             IntoLevel();

@@ -85,7 +85,7 @@ namespace Crossing.Tests
         }
 
         [Fact]
-        public void DrivingIntoACoinOrFuelPicksItUp()
+        public void DrivingIntoACoinFuelOrRepairPicksItUp()
         {
             IntoLevel("Docks");
             var coin = Object.FindObjectsOfType<Coin>().OrderBy(c => c.transform.position.z).Last();
@@ -99,6 +99,12 @@ namespace Crossing.Tests
             MoveCar(fuel.transform.position - Vector3.up * 0.7f);
             Assert.False(fuel);
             Assert.InRange(Car.Fuel, 59f, 60f);
+
+            Car.AddDamage(40f);
+            var wrench = Object.FindObjectsOfType<Repair>().OrderBy(r => r.transform.position.z).Last();
+            MoveCar(wrench.transform.position - Vector3.up * 0.7f);
+            Assert.False(wrench);
+            Assert.Equal(10f, Car.Damage, 3);
         }
 
         [Fact]
@@ -171,6 +177,8 @@ namespace Crossing.Tests
             Assert.Contains(bing, Car.Passangers);
             Assert.Same(Car.transform, bing.transform.parent);
             Assert.Null(bing.GetComponent<Crossing.Levels.Dialogs.ScriptedDialog>());
+            FramesUntil(() => Object.FindObjectsOfType<Crossing.Effects.DialogEffect>()
+                .Any(d => d.GetComponentInChildren<UnityEngine.UI.Text>().text == "Are we there yet?"), 600);
         }
 
         [Fact]

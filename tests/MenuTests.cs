@@ -41,7 +41,7 @@ namespace Crossing.Tests
         }
 
         [Fact]
-        public void MainScreenLocksItsButtonsWhileItsEnterTweensPlayAndShowsTheTitleDataLink()
+        public void MainScreenLocksItsButtonsWhileItsTweensPlayAndShowsTheTitleDataLink()
         {
             Start();
             Frames(62);
@@ -53,6 +53,13 @@ namespace Crossing.Tests
             Assert.True(main.PlayButton.interactable);
             Assert.True(main.ProfileButton.interactable);
             Assert.Equal("More games", main.LinkButton.GetComponentInChildren<Text>().text);
+
+            // Leaving, the screen stays while its exit tweens play, then hides.
+            Click("PlayButton");
+            Assert.True(main.gameObject.activeSelf);
+            Assert.True(main.InTransition);
+            Frames(20);
+            Assert.False(main.gameObject.activeSelf);
         }
 
         [Fact]
