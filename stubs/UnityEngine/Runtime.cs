@@ -52,14 +52,10 @@ namespace UnityEngine
 
     public static class Debug
     {
-        /// <summary>Every message also goes here, for the host to read.</summary>
-        public static event Action<string, LogType> Logged;
-
         static void Write(LogType type, object message)
         {
             var text = message == null ? "Null" : message.ToString();
             Console.WriteLine((type == LogType.Log ? "" : type + ": ") + text);
-            Logged?.Invoke(text, type);
         }
         public static void Log(object message) { Write(LogType.Log, message); }
         public static void LogWarning(object message) { Write(LogType.Warning, message); }
