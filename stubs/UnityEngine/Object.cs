@@ -116,8 +116,7 @@ namespace UnityEngine
             var c = (Component)Activator.CreateInstance(type, true);
             Engine.Attach(this, c);
             foreach (RequireComponent req in type.GetCustomAttributes(typeof(RequireComponent), true))
-                foreach (var r in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
-                    if (r != null && GetComponent(r) == null) AddComponent(r);
+                if (GetComponent(req.m_Type0) == null) AddComponent(req.m_Type0);
             Engine.ActivatePass(this);
             return c;
         }

@@ -18,11 +18,6 @@ namespace cydarel.Tweening
 		public GoTweenState state { get; private set; }
 		internal AbstractGoTween parent;
 
-		public bool isComplete
-		{
-			get { return state == GoTweenState.Complete; }
-		}
-
 		public void setOnCompleteHandler(Action<AbstractGoTween> handler)
 		{
 			onComplete = handler;
@@ -33,22 +28,9 @@ namespace cydarel.Tweening
 		/// </summary>
 		public void play()
 		{
-			if (state != GoTweenState.Paused && state != GoTweenState.Running)
-			{
-				return;
-			}
-			state = GoTweenState.Running;
-			if (parent == null)
+			if (state == GoTweenState.Running && parent == null)
 			{
 				Go.addTween(this);
-			}
-		}
-
-		public void pause()
-		{
-			if (state == GoTweenState.Running)
-			{
-				state = GoTweenState.Paused;
 			}
 		}
 
@@ -87,7 +69,7 @@ namespace cydarel.Tweening
 
 		internal void complete()
 		{
-			if (state != GoTweenState.Running && state != GoTweenState.Paused)
+			if (state != GoTweenState.Running)
 			{
 				return;
 			}

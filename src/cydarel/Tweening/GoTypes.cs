@@ -39,7 +39,6 @@ namespace cydarel.Tweening
 	public enum GoTweenState
 	{
 		Running,
-		Paused,
 		Complete,
 		Destroyed
 	}
