@@ -82,7 +82,10 @@ namespace Crossing.Tests
             ToMainMenu();
             Click("SettingsButton");
             Frames(10);
-            Click("InputTypeButton");
+            Assert.True(Settings.Values.MotionBlur);
+            // The input type goes round every value.
+            var seen = Enumerable.Range(0, 4).Select(_ => { Click("InputTypeButton"); return Settings.Values.InputType; }).ToArray();
+            Assert.Equal(new[] { InputType.Touch, InputType.Gyro, InputType.Keys, InputType.Touch }, seen);
             Click("MotionBlurButton");
             Click("ShadowQualityButton");
             Frames(1);
@@ -97,16 +100,6 @@ namespace Crossing.Tests
             Assert.False(Settings.Values.MotionBlur);
             Assert.Equal(4, QualitySettings.GetQualityLevel());
             Assert.False(Object.FindObjectOfType<MotionBlur>().enabled);
-        }
-
-        [Fact]
-        public void InputTypeCyclesThroughEveryValue()
-        {
-            ToMainMenu();
-            Click("SettingsButton");
-            Frames(10);
-            var seen = Enumerable.Range(0, 3).Select(_ => { Click("InputTypeButton"); return Settings.Values.InputType; }).ToArray();
-            Assert.Equal(new[] { InputType.Touch, InputType.Gyro, InputType.Keys }, seen);
         }
 
         [Fact]

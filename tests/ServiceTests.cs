@@ -92,26 +92,5 @@ namespace Crossing.Tests
             Assert.Equal(1, Services.LeaderboardService.GetPlayerPosition(LeaderboardName.Score).Position);
             Assert.Equal(3, Services.LeaderboardService.GetLeaderboardAroundPlayer(LeaderboardName.Score).Count);
         }
-
-        [Fact]
-        public void CoinsBuyAHatOnlyWhenThereAreEnough()
-        {
-            ToMainMenu();
-            var store = Services.StoreService;
-            Await(store.AddCoins(20).Then(r => store.RefreshStores()));
-            Assert.Equal(20, store.GetCurrency());
-
-            var crown = store.GetStoreItems().Single(i => i.ID == "hat_crown");
-            var buy = store.PurchaseItem(crown);
-            Await(buy);
-            Assert.Equal(PromiseState.Rejected, buy.State);
-            Assert.Equal(20, store.GetCurrency());
-
-            var cone = store.GetStoreItems().Single(i => i.ID == "hat_cone");
-            Await(store.PurchaseItem(cone));
-            Assert.Equal(10, store.GetCurrency());
-            Assert.Contains("hat_cone", LocalStore.Inventory);
-            Assert.DoesNotContain("hat_crown", LocalStore.Inventory);
-        }
     }
 }

@@ -15,7 +15,7 @@ namespace PlayFab
 {
     public enum PlayFabErrorCode
     {
-        Unknown, NotAuthenticated, AccountNotFound, InvalidUsernameOrPassword, UsernameNotAvailable,
+        NotAuthenticated, AccountNotFound, InvalidUsernameOrPassword, UsernameNotAvailable,
         InvalidParams, ItemNotFound, WrongPrice, InsufficientFunds, ServiceUnavailable
     }
 

@@ -8,8 +8,6 @@ public class RCCCarControllerV2 : MonoBehaviour
     public GameObject chassis;
     public float maxspeed = 160f;
     public float steerAngle = 40f;
-    /// <summary>Seconds from standstill to top speed at full gas.</summary>
-    public float accelerationTime = 6f;
     public float gasInput, brakeInput, steerInput, handbrakeInput;
     public float speed;
     public bool reversing;
@@ -17,6 +15,8 @@ public class RCCCarControllerV2 : MonoBehaviour
     public bool AIController, AutoReset, autoReverse, useDamage, repairNow;
 
     const float WheelBase = 2.5f;
+    /// <summary>Seconds from standstill to top speed at full gas.</summary>
+    const float AccelerationTime = 6f;
     Rigidbody body;
 
     void Awake()
@@ -32,7 +32,7 @@ public class RCCCarControllerV2 : MonoBehaviour
         if (body == null || body.isKinematic) return;
         float dt = Time.fixedDeltaTime;
         float top = maxspeed / 3.6f;
-        float accel = top / accelerationTime;
+        float accel = top / AccelerationTime;
         float v = Vector3.Dot(body.velocity, transform.forward);
         float drive = engineRunning ? Mathf.Clamp01(gasInput) : 0f;
         float brake = Mathf.Clamp01(brakeInput);

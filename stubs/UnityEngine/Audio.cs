@@ -31,7 +31,7 @@ namespace UnityEngine
 
         public void Stop() { playingUntil = -1f; }
 
-        /// <summary>Plays the clip once over whatever this source plays.</summary>
+        /// <summary>A one-shot over whatever this source plays: nothing is heard, and it leaves isPlaying as it was.</summary>
         public void PlayOneShot(AudioClip oneShot, float volumeScale = 1f) { }
     }
 }

@@ -5,7 +5,7 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
+    public enum TextureFormat { RGB24 = 3, RGBA32 = 4 }
     public enum TextureWrapMode { Repeat = 0, Clamp = 1 }
     public enum FilterMode { Point = 0, Bilinear = 1, Trilinear = 2 }
 
@@ -14,7 +14,6 @@ namespace UnityEngine
         public float fieldOfView = 60f;
         public bool hdr;
         public RenderTexture targetTexture;
-        public float depth;
 
         public int pixelWidth { get { return targetTexture != null ? targetTexture.width : Screen.width; } }
         public int pixelHeight { get { return targetTexture != null ? targetTexture.height : Screen.height; } }
@@ -112,16 +111,10 @@ namespace UnityEngine
         public void Apply() { }
     }
 
+    /// <summary>Draws nothing, so it keeps nothing of its texture.</summary>
     public sealed class Sprite : Object
     {
-        public Texture2D texture { get; private set; }
-        public Rect rect { get; private set; }
-        public Vector2 pivot { get; private set; }
-
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
-        {
-            return new Sprite { texture = texture, rect = rect, pivot = pivot };
-        }
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) { return new Sprite(); }
     }
 
     public class Material : Object
@@ -162,24 +155,21 @@ namespace UnityEngine
     {
         public int fullPathHash { get; internal set; }
         public float length { get; internal set; }
-        public float normalizedTime { get; internal set; }
     }
 
     /// <summary>Keeps the values it is given and plays nothing.</summary>
     public class Animator : Behaviour
     {
         int state;
-        float normalizedTime;
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
-            return new AnimatorStateInfo { fullPathHash = state, length = 1f, normalizedTime = normalizedTime };
+            return new AnimatorStateInfo { fullPathHash = state, length = 1f };
         }
 
         public void Play(int stateNameHash, int layer, float normalizedTime)
         {
             state = stateNameHash;
-            this.normalizedTime = normalizedTime;
         }
     }
 

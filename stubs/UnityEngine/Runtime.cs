@@ -12,7 +12,6 @@ namespace UnityEngine
         internal static bool inFixedStep;
         internal static int fixedStepCount;
         public static float time { get; private set; }
-        public static float unscaledTime { get; private set; }
         public static float fixedTime { get; internal set; }
         public static float realtimeSinceStartup { get; private set; }
         public static float timeSinceLevelLoad { get { return time - levelLoadTime; } }
@@ -31,7 +30,6 @@ namespace UnityEngine
             unscaledDelta = dt;
             scaledDelta = dt * timeScale;
             time += scaledDelta;
-            unscaledTime += dt;
             realtimeSinceStartup += dt;
         }
 
@@ -39,7 +37,7 @@ namespace UnityEngine
 
         internal static void Reset()
         {
-            time = unscaledTime = fixedTime = realtimeSinceStartup = levelLoadTime = 0f;
+            time = fixedTime = realtimeSinceStartup = levelLoadTime = 0f;
             scaledDelta = unscaledDelta = 0f;
             frameCount = fixedStepCount = 0;
             timeScale = 1f;
@@ -68,7 +66,7 @@ namespace UnityEngine
     public enum RuntimePlatform
     {
         OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11,
-        LinuxPlayer = 13, LinuxEditor = 16, WebGLPlayer = 17
+        LinuxPlayer = 13, WebGLPlayer = 17
     }
 
     public static class Application

@@ -83,8 +83,6 @@ namespace UnityEngine.EventSystems
     public class BaseEventData
     {
         public BaseEventData(EventSystem eventSystem) { }
-        public bool used { get; private set; }
-        public void Use() { used = true; }
     }
 
     public class PointerEventData : BaseEventData
@@ -95,7 +93,7 @@ namespace UnityEngine.EventSystems
 
     public class EventSystem : UIBehaviour { }
 
-    public enum EventTriggerType { PointerEnter = 0, PointerExit = 1, PointerDown = 2, PointerUp = 3, PointerClick = 4 }
+    public enum EventTriggerType { PointerEnter = 0, PointerExit = 1, PointerDown = 2, PointerUp = 3 }
 
     /// <summary>Runs the callbacks of its entries for each pointer event it receives.</summary>
     public class EventTrigger : MonoBehaviour
@@ -106,7 +104,7 @@ namespace UnityEngine.EventSystems
         [Serializable]
         public class Entry
         {
-            public EventTriggerType eventID = EventTriggerType.PointerClick;
+            public EventTriggerType eventID;
             public TriggerEvent callback = new TriggerEvent();
         }
 
@@ -122,7 +120,6 @@ namespace UnityEngine.EventSystems
         public virtual void OnPointerExit(PointerEventData data) { Execute(EventTriggerType.PointerExit, data); }
         public virtual void OnPointerDown(PointerEventData data) { Execute(EventTriggerType.PointerDown, data); }
         public virtual void OnPointerUp(PointerEventData data) { Execute(EventTriggerType.PointerUp, data); }
-        public virtual void OnPointerClick(PointerEventData data) { Execute(EventTriggerType.PointerClick, data); }
     }
 }
 

@@ -16,16 +16,6 @@ namespace cydarel.Tweening
 				Advance(GoUpdateType.Update, Time.deltaTime);
 				Advance(GoUpdateType.TimeScaleIndependentUpdate, Time.unscaledDeltaTime);
 			}
-
-			private void LateUpdate()
-			{
-				Advance(GoUpdateType.LateUpdate, Time.deltaTime);
-			}
-
-			private void FixedUpdate()
-			{
-				Advance(GoUpdateType.FixedUpdate, Time.deltaTime);
-			}
 		}
 
 		public static GoDuplicatePropertyRuleType duplicatePropertyRule = GoDuplicatePropertyRuleType.None;

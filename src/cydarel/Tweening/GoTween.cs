@@ -63,15 +63,7 @@ namespace cydarel.Tweening
 		{
 			switch (type)
 			{
-				case GoEaseType.SineIn: return 1f - Mathf.Cos(t * Mathf.PI / 2f);
-				case GoEaseType.SineOut: return Mathf.Sin(t * Mathf.PI / 2f);
-				case GoEaseType.SineInOut: return -(Mathf.Cos(Mathf.PI * t) - 1f) / 2f;
-				case GoEaseType.QuadIn: return t * t;
-				case GoEaseType.QuadOut: return 1f - (1f - t) * (1f - t);
-				case GoEaseType.QuadInOut: return t < 0.5f ? 2f * t * t : 1f - Mathf.Pow(-2f * t + 2f, 2f) / 2f;
 				case GoEaseType.CubicIn: return t * t * t;
-				case GoEaseType.CubicOut: return 1f - Mathf.Pow(1f - t, 3f);
-				case GoEaseType.CubicInOut: return t < 0.5f ? 4f * t * t * t : 1f - Mathf.Pow(-2f * t + 2f, 3f) / 2f;
 				default: return t;
 			}
 		}

@@ -7,23 +7,13 @@ namespace cydarel.Tweening
 	public enum GoUpdateType
 	{
 		Update,
-		LateUpdate,
-		FixedUpdate,
 		TimeScaleIndependentUpdate
 	}
 
 	public enum GoEaseType
 	{
 		Linear,
-		SineIn,
-		SineOut,
-		SineInOut,
-		QuadIn,
-		QuadOut,
-		QuadInOut,
-		CubicIn,
-		CubicOut,
-		CubicInOut
+		CubicIn
 	}
 
 	/// <summary>
