@@ -190,8 +190,6 @@ namespace Example
             main.UpdateType = GoUpdateType.TimeScaleIndependentUpdate;
             main.EnterTweens.Add(new GoTweenSetup { Duration = 0.3f, SharedConfig = flash, Targets = new List<Component> { main.PlayButton.GetComponentInChildren<Text>().canvasRenderer, main.ProfileButton.GetComponentInChildren<Text>().canvasRenderer } });
             main.ExitTweens.Add(new GoTweenSetup { Duration = 0.2f, SharedConfig = flash, Targets = new List<Component> { main.PlayButton.GetComponentInChildren<Text>().canvasRenderer } });
-            // In the scene, this button's click opens the settings screen.
-            Ui.Button(main.transform, true, "SettingsButton", "Settings").gameObject.AddComponent<OpenSettings>();
             var levels = Ui.Screen<LevelsScreen>();
             levels.LevelsList.Parent = Ui.Node("Levels", levels.transform, true).transform;
             var levelButton = Ui.Node("Level", null, true).AddComponent<LevelPhotoButton>();
@@ -231,15 +229,6 @@ namespace Example
             socialMain.DefaultCurrencyText = "0";
             social.Screens = new List<MenuScreen> { socialMain, Ui.Screen<SocialGameScreen>() };
             social.StartingScreen = socialMain;
-        }
-
-        /// <summary>The settings button's click as the scene wires it.</summary>
-        class OpenSettings : MonoBehaviour
-        {
-            void Awake()
-            {
-                GetComponent<Button>().onClick.AddListener(() => GameMenu.Instance.ChangeScreen<SettingsScreen>(true));
-            }
         }
 
         /// <summary>A toggle that mutes a mixer group, remembered in PlayerPrefs, and clicks as it turns.</summary>

@@ -19,6 +19,8 @@ namespace Crossing.Interface
         [InspectorCategory("Hierarchy")]
         public Button ProfileButton;
         [InspectorCategory("Hierarchy")]
+        public Button SettingsButton;
+        [InspectorCategory("Hierarchy")]
         public Button LinkButton;
 
         [InspectorCategory("Setup")]
@@ -52,6 +54,11 @@ namespace Crossing.Interface
             if (ProfileButton)
             {
                 ProfileButton.onClick.AddListener(() => { Menu.ChangeScreen<ProfileScreen>(true); });
+            }
+
+            if (SettingsButton)
+            {
+                SettingsButton.onClick.AddListener(() => { Menu.ChangeScreen<SettingsScreen>(true); });
             }
 
             linkButtonTitle = LinkButtonDefaultTitle;
