@@ -149,6 +149,8 @@ namespace Example
             PlayFabServer.SetTitleData("motd", "Welcome to the city. Drive safe, or don't.");
             PlayFabServer.SetTitleData("linkButtonTitle", "More games");
             PlayFabServer.SetTitleData("linkButtonUrl", "http://game.example/more");
+            PlayFabServer.SetStatisticAggregation("score", StatisticAggregationMethod.Max);
+            PlayFabServer.SetStatisticAggregation("total_distance", StatisticAggregationMethod.Sum);
 
             var manager = new GameObject("Services").AddComponent<ServiceManager>();
             manager.LeaderboardDefinitions[LeaderboardName.Score] = new LeaderboardDefinition { Title = "Top scores" };

@@ -83,6 +83,8 @@ namespace Crossing.Tests
                 Frames(120);
                 Await(Services.LeaderboardService.SubmitScore(LeaderboardName.Score, score));
             }
+            // The title keeps each player's best score.
+            Await(Services.LeaderboardService.SubmitScore(LeaderboardName.Score, 50));
             Await(Services.LeaderboardService.RefreshLeaderboards());
 
             var top = Services.LeaderboardService.GetTopLeaderboard(LeaderboardName.Score);

@@ -2,7 +2,8 @@
 // and leaderboards, virtual currency, a catalog, inventories and purchases live in PlayFab.json in the
 // data folder, as a server keeps its data. Each call answers on a later frame, through its success or
 // its error callback; a call for data the server doesn't hold (friends, characters, shared groups,
-// cloud script) answers with an error. The host sets the title data and the catalog (PlayFabServer).
+// cloud script) answers with an error. The host sets the title data, the catalog and how each
+// statistic takes a new value (PlayFabServer).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -18,6 +19,9 @@ namespace PlayFab
         NotAuthenticated, AccountNotFound, InvalidUsernameOrPassword, UsernameNotAvailable,
         InvalidParams, ItemNotFound, WrongPrice, InsufficientFunds, ServiceUnavailable
     }
+
+    /// <summary>How a statistic takes a new value: replaces it, keeps the higher, or adds to it.</summary>
+    public enum StatisticAggregationMethod { Last, Max, Sum }
 
     public class PlayFabError
     {
@@ -44,6 +48,7 @@ namespace PlayFab
             public List<Account> Accounts = new List<Account>();
             public Dictionary<string, string> TitleData = new Dictionary<string, string>();
             public List<CatalogItem> Catalog = new List<CatalogItem>();
+            public Dictionary<string, StatisticAggregationMethod> Aggregation = new Dictionary<string, StatisticAggregationMethod>();
         }
 
         class Http : MonoBehaviour
@@ -84,6 +89,18 @@ namespace PlayFab
         public static void SetTitleData(string key, string value) { Data.TitleData[key] = value; Save(); }
 
         public static void SetCatalog(IEnumerable<CatalogItem> items) { Data.Catalog = items.ToList(); Save(); }
+
+        public static void SetStatisticAggregation(string statistic, StatisticAggregationMethod method) { Data.Aggregation[statistic] = method; Save(); }
+
+        /// <summary>Stores a new value of the player's statistic as the title sets it to combine.</summary>
+        internal static void UpdateStatistic(Account a, string statistic, int value)
+        {
+            StatisticAggregationMethod method;
+            int stored;
+            if (Data.Aggregation.TryGetValue(statistic, out method) && a.Statistics.TryGetValue(statistic, out stored))
+                value = method == StatisticAggregationMethod.Max ? Math.Max(stored, value) : method == StatisticAggregationMethod.Sum ? stored + value : value;
+            a.Statistics[statistic] = value;
+        }
 
         /// <summary>Runs the call on the next frame: its result goes to ok, or its failure to error.</summary>
         internal static void Queue<TResult>(Action<TResult> ok, Action<PlayFabError> error, Func<TResult> work)
@@ -334,7 +351,7 @@ namespace PlayFab
             PlayFabServer.Queue(ok, error, () =>
             {
                 if (request.Statistics == null || request.Statistics.Count == 0) throw Fail(PlayFabErrorCode.InvalidParams, "No statistics");
-                foreach (var update in request.Statistics) PlayFabServer.Player.Statistics[update.StatisticName] = update.Value;
+                foreach (var update in request.Statistics) PlayFabServer.UpdateStatistic(PlayFabServer.Player, update.StatisticName, update.Value);
                 return new UpdatePlayerStatisticsResult();
             });
         }
