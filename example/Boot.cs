@@ -173,9 +173,19 @@ namespace Example
             var effects = Ui.Node("Effects", canvas.transform, false).AddComponent<EffectInterface>();
             effects.ScoreEffectPrefab = Parts.Effect<ScoreEffect>("Score");
             effects.ScoreEffectPrefab.Interpolation = 5f;
+            // Speech bubbles follow their speaker above its head; goal labels grow in when seen.
             effects.DialogEffectPrefab = Parts.Effect<DialogEffect>("Dialog");
             effects.ChatDialogEffectPrefab = Parts.Effect<DialogEffect>("Chat");
+            foreach (var bubble in new[] { effects.DialogEffectPrefab, effects.ChatDialogEffectPrefab })
+            {
+                bubble.Interpolation = 10f;
+                bubble.TargetPositionOffset = new Vector3(0f, 2.5f, 0f);
+                bubble.StartingTextColor = Color.black;
+            }
             effects.GoalTextEffectPrefab = Parts.Effect<GoalTextEffect>("Goal");
+            effects.GoalTextEffectPrefab.Interpolation = effects.GoalTextEffectPrefab.ScaleInterpolation = 5f;
+            effects.GoalTextEffectPrefab.TargetPositionOffset = new Vector3(0f, 4f, 0f);
+            effects.GoalTextEffectPrefab.BlockLayers = Layers.Mask(Layers.Prop);
             var fade = Ui.Node("Fade", canvas.transform, false);
             fade.AddComponent<Image>().color = Color.black;
             var fader = fade.AddComponent<Fade>();

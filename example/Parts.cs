@@ -46,8 +46,11 @@ namespace Example
         /// <summary>The hats the store sells: catalog id, name, price in coins.</summary>
         public static readonly (string Id, string Name, uint Price)[] HatItems =
         {
-            ("hat_cone", "Traffic Cone", 10), ("hat_rocket", "Rocket Hat", 50), ("hat_crown", "Crown", 500)
+            ("hat_cone", "Traffic Cone", 10), ("hat_rocket", "Rocket Hat", 50), ("hat_crown", "Crown", 500),
+            ("hat_burp", "Burp Hat", 20), ("hat_party", "Party Hat", 30), ("hat_friend", "Friend", 100)
         };
+
+        public const string HatDescription = "A hat for your car.";
 
         public static void Build()
         {
@@ -57,21 +60,43 @@ namespace Example
                 PlayerCars.Add(Car<PlayerCar>(name, description, speed));
                 MenuCars.Add(Car<PlayerMenuCar>(name, description, speed));
             }
-            Hats.Add(Hat(HatItems[0].Id, HatItems[0].Name).Ability<Bouncy>(a => a.Force = new Vector3(0f, 0f, 6000f)));
-            Hats.Add(Hat(HatItems[1].Id, HatItems[1].Name).Ability<Fire>(a =>
+            Hats.Add(Hat<Attachment>(0).Ability<Bouncy>(a =>
             {
+                a.Force = new Vector3(0f, 0f, 6000f);
+                a.Lines = new[] { "Boing!" };
+            }));
+            Hats.Add(Hat<Attachment>(1).Ability<Fire>(a =>
+            {
+                // The rocket leaves the barrel well ahead of the car, clear of its bounds while it turns.
                 a.Barrel = Engine.Prefab("Barrel", a.transform).transform;
                 a.Barrel.localPosition = new Vector3(0f, -0.8f, 0f);
                 a.Barrel.localRotation = Quaternion.Euler(0f, 180f, 0f);
-                a.BarrelLength = 2.5f;
+                a.BarrelLength = 5f;
                 a.Projectile = Rocket();
             }));
-            Hats.Add(Hat(HatItems[2].Id, HatItems[2].Name).Ability<Shockwave>(a =>
+            Hats.Add(Hat<Attachment>(2).Ability<Shockwave>(a =>
             {
                 a.ForceMultiplier = 20f;
                 a.ForceRadius = 10f;
                 a.Lines = new[] { "Make way!" };
+                a.EffectPrefab = Particle("Shockwave");
+                a.EffectOffset = new Vector3(0f, -1f, 0f);
             }));
+            Hats.Add(Hat<Attachment>(3).Ability<BurpHat>(a =>
+            {
+                a.Origin = Engine.Prefab("Mouth", a.transform).transform;
+                a.Origin.localPosition = new Vector3(0f, 0.5f, 0f);
+                a.Color = Color.green;
+                a.Lines = new[] { "*BURP*", "Pardon me." };
+            }));
+            Hats.Add(Hat<Attachment>(4).Ability<ParticleHat>(a =>
+            {
+                a.Origin = Engine.Prefab("Top", a.transform).transform;
+                a.Origin.localPosition = new Vector3(0f, 0.5f, 0f);
+                a.Prefabs = new[] { Particle("Confetti") };
+                a.DestroyTime = 3f;
+            }));
+            Hats.Add(Friend(Hat<FriendHat>(5)));
             TrafficCar = Traffic<SplineCar>("Sedan");
             PoliceCar = Traffic<PoliceCar>("Police");
             PoliceCar.MaxPlayerVisionDistance = 60f;
@@ -96,10 +121,8 @@ namespace Example
             BusStop.PedestrianMask = Layers.Mask(Layers.Pedestrian);
             BusStop.PedestrianCompleteLines = new[] { "Thanks for the ride!" };
             BusStop.DeliveringLine = "Boarding...";
-            BusStop.SlomoChance = 0f;
             Target = Goal<PedestrianGoal>("Target", new Vector3(2f, 4f, 2f));
             Target.Text = "Take out the mime";
-            Target.SlomoChance = 0f;
             Target.Payload = Walker("Mime").transform;
             Target.Payload.SetParent(Target.transform, false);
         }
@@ -206,13 +229,17 @@ namespace Example
             car.MaxBrakeTime = 1f;
             car.ExplodeScore = 300;
             car.ExplodeScoreText = "Kaboom";
-            car.GetComponent<ScoreEventActor>().BreakOnHit = false;
+            var actor = car.GetComponent<ScoreEventActor>();
+            actor.BreakOnHit = false;
+            actor.ChaosScore = 0.1f;
+            actor.ChaosBreakScore = 0.2f;
             return car;
         }
 
-        /// <summary>A hat: a body on a joint to the car, with a bounce ability.</summary>
-        static Attachment Hat(string id, string name)
+        /// <summary>A hat of HatItems: a body on a joint to the car.</summary>
+        static T Hat<T>(int item) where T : Attachment
         {
+            var (id, name, _) = HatItems[item];
             var go = Box(name, null, new Vector3(0.6f, 0.6f, 0.6f), Vector3.zero);
             go.layer = Layers.Player;
             Body(go.transform, Vector3.zero);
@@ -221,10 +248,25 @@ namespace Example
             body.useGravity = false;
             body.drag = 1f;
             go.AddComponent<FixedJoint>().breakForce = 200000f;
-            var hat = go.AddComponent<Attachment>();
+            var hat = go.AddComponent<T>();
             hat.Slot = AttachmentSlot.Hat;
             hat.Name = name;
+            hat.Description = HatDescription;
             hat.StoreItemId = id;
+            return hat;
+        }
+
+        /// <summary>A friend who rides on the hat, held by a joint; only traffic can knock him off.</summary>
+        static FriendHat Friend(FriendHat hat)
+        {
+            var friend = Walker("Rider");
+            friend.transform.SetParent(hat.transform, false);
+            friend.transform.localPosition = new Vector3(0f, 0.3f, 0f);
+            friend.KillLayers = Layers.Mask(Layers.Traffic);
+            friend.IdleLines = new[] { "Wheee!", "Faster!" };
+            var joint = friend.transform.Find("Hips").gameObject.AddComponent<FixedJoint>();
+            joint.connectedBody = hat.GetComponent<Rigidbody>();
+            hat.PedestrianJoint = joint;
             return hat;
         }
 
@@ -244,7 +286,7 @@ namespace Example
             go.AddComponent<SphereCollider>().radius = 0.2f;
             go.AddComponent<Rigidbody>().useGravity = false;
             var rocket = go.AddComponent<Projectile>();
-            rocket.StartingVelocity = 40f;
+            rocket.StartingVelocity = 80f;
             rocket.ExplosionRadius = 6f;
             rocket.ExplosionForce = 20000f;
             rocket.ExplosionDamage = 60f;
@@ -275,6 +317,10 @@ namespace Example
             go.AddComponent<LevelZoneRegisty>();
             var actor = go.AddComponent<ScoreEventActor>();
             actor.Name = name;
+            actor.ScoreLayers = Layers.Mask(Layers.Player);
+            actor.HitScoreText = "Hit and run";
+            actor.MinHitScoreVelocity = 2f;
+            actor.ChaosScore = 0.15f;
             var balloon = Engine.Prefab("Balloon");
             balloon.AddComponent<Rigidbody>().useGravity = false;
             balloon.AddComponent<SpringJoint>();
@@ -325,6 +371,8 @@ namespace Example
             actor.ScoreLayers = Layers.Mask(Layers.Player);
             actor.HitScore = 20;
             actor.HitScoreText = "Litterbug";
+            actor.ChaosScore = 0.05f;
+            actor.ChaosBreakScore = 0.1f;
             var prop = go.AddComponent<Prop>();
             prop.Name = name;
             prop.HitLayers = Layers.Mask(Layers.Player, Layers.Traffic);
@@ -355,7 +403,7 @@ namespace Example
             foreach (var item in HatItems)
                 items.Add(new CatalogItem
                 {
-                    ItemId = item.Id, ItemClass = "hat", DisplayName = item.Name, Description = "A hat for your car.",
+                    ItemId = item.Id, ItemClass = "hat", DisplayName = item.Name, Description = HatDescription,
                     VirtualCurrencyPrices = new Dictionary<string, uint> { { "CO", item.Price } }
                 });
             return items;

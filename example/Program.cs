@@ -20,7 +20,7 @@ namespace Example
             {
                 var words = line.Trim().Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
                 if (words.Length == 0 || words[0].StartsWith("#")) continue;
-                if (words[0] == "quit") return 0;
+                if (words[0] == "quit") break;
                 try
                 {
                     Run(words);
@@ -31,7 +31,8 @@ namespace Example
                 }
             }
             // With no input left it runs a little and exits.
-            Game.Frames(60);
+            if (line == null) Game.Frames(60);
+            Application.Quit();
             return 0;
         }
 
@@ -67,6 +68,12 @@ namespace Example
                     // A finger on the screen at x y, or lifted with no position.
                     if (w.Length > 2) Input.SetTouches(new Touch { position = new Vector2(float.Parse(w[1], CultureInfo.InvariantCulture), float.Parse(w[2], CultureInfo.InvariantCulture)), phase = TouchPhase.Stationary });
                     else Input.SetTouches();
+                    Game.Frames(1);
+                    break;
+                case "mouse":
+                    // The left button held at x y, or let go with no position.
+                    if (w.Length > 2) Input.SetMousePosition(new Vector3(float.Parse(w[1], CultureInfo.InvariantCulture), float.Parse(w[2], CultureInfo.InvariantCulture), 0f));
+                    Input.SetKey(KeyCode.Mouse0, w.Length > 2);
                     Game.Frames(1);
                     break;
                 case "tilt":

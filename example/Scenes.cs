@@ -122,7 +122,8 @@ namespace Example
             else
             {
                 module.GoalPlaceholders.Add(Placeholder<GoalPlaceholder>(t, Parts.BusStop.Name, new Vector3(-4f, 0f, 20f)));
-                module.GoalPlaceholders.Add(Placeholder<GoalPlaceholder>(t, Parts.Target.Name, new Vector3(4f, 0f, 30f)));
+                // The target stands in the player's lane, out of the traffic's.
+                module.GoalPlaceholders.Add(Placeholder<GoalPlaceholder>(t, Parts.Target.Name, new Vector3(-1f, 0f, 30f)));
             }
             return module;
         }
@@ -209,6 +210,20 @@ namespace Example
                 position.RelativeLookAtOffset = new Vector3(0f, 1f, 2f);
                 position.MoveInterpolation = position.LookInterpolation = 0.05f;
                 position.Index = 10 + i;
+            }
+            // Looking at a dead pedestrian near the car, in slow motion and at the end.
+            for (int i = 1; i < groups.Length; i += 2)
+            {
+                var position = new GameObject("Pedestrian " + groups[i]).AddComponent<PedestrianCameraPosition>();
+                position.transform.SetParent(root, false);
+                position.Name = position.name;
+                position.Group = groups[i];
+                position.MaxRadius = 30f;
+                position.MaxDistanceFromTarget = 15f;
+                position.PedestrianMask = Layers.Mask(Layers.Pedestrian);
+                position.RelativeOffset = new Vector3(4f, 3f, -6f);
+                position.MoveInterpolation = position.LookInterpolation = 0.05f;
+                position.Index = 14 + i;
             }
 
             if (info == Levels[0])

@@ -1,7 +1,13 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Reflection;
+using Crossing.Cameras;
+using Crossing.Effects;
+using Crossing.Interface;
+using Crossing.Levels.Generators;
+using Crossing.Levels.Traffic;
 using cydarel.Interface;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -141,8 +147,49 @@ namespace Example
                     lines.Add("  {" + field.name + "} " + field.text);
                 foreach (var toggle in screen.GetComponentsInChildren<Toggle>())
                     lines.Add("  [" + toggle.name + "] " + (toggle.isOn ? "on" : "off"));
+                var game = screen as GameScreen;
+                if (game != null)
+                    lines.Add(Format("  fills: damage {0:0.00}, fuel {1:0.00}, busted {2:0.00}, chaos {3:0.00}; stars lit: {4}",
+                        game.DamageFill.localScale.x, game.FuelFill.localScale.x, game.BustedFill.localScale.x, game.ChaosFill.localScale.x,
+                        game.StarsParent.GetComponentsInChildren<Image>().Count(i => i.color == game.StarActiveColor)));
             }
-            return string.Join(Environment.NewLine, lines);
+            return string.Join(Environment.NewLine, lines.Concat(World()));
+        }
+
+        static string Format(string format, params object[] values) { return string.Format(CultureInfo.InvariantCulture, format, values); }
+
+        /// <summary>What else is on screen: the effects layer's texts, the cameras, and in a level the
+        /// player's car, the road and the traffic.</summary>
+        static IEnumerable<string> World()
+        {
+            var effects = EffectInterface.Instance;
+            if (effects != null)
+                foreach (Transform effect in effects.transform)
+                {
+                    var text = effect.GetComponentInChildren<Text>();
+                    if (!effect.gameObject.activeInHierarchy || text == null) continue;
+                    var renderer = effect.GetComponent<CanvasRenderer>();
+                    bool visible = effect.localScale.sqrMagnitude > 0.01f && (renderer == null || renderer.GetColor().a > 0f) && text.color.a > 0f;
+                    yield return Format("effect {0}: \"{1}\" {2}", effect.name, text.text, visible ? "visible" : "hidden");
+                }
+            var camera = CrossingCamera.Instance;
+            if (camera != null)
+                yield return Format("camera: {0} ({1}); UI camera {2}; canvas {3}", camera.Position ? camera.Position.Name : "none",
+                    camera.Position ? camera.Position.Group.ToString() : "-", camera.UICamera.enabled ? "on" : "off",
+                    UnityEngine.Object.FindObjectOfType<Canvas>().enabled ? "on" : "off");
+            var car = PlayerCar.Instance;
+            if (car != null)
+                yield return Format("car: {0} at ({1:0.0}, {2:0.0}, {3:0.0}), {4:0} km/h", car.Name, car.transform.position.x,
+                    car.transform.position.y, car.transform.position.z, car.CarController.speed);
+            var road = InfiniteLevelGenerator.InfiniteInstance;
+            if (road != null && road.SpawnedModules.Count > 0)
+                yield return Format("modules: {0} ({1} to {2})", road.SpawnedModules.Count, road.SpawnedModules[0].Index,
+                    road.SpawnedModules[road.SpawnedModules.Count - 1].Index);
+            if (car != null)
+            {
+                var cars = UnityEngine.Object.FindObjectsOfType<SplineCar>();
+                yield return Format("traffic: {0}; police: {1}", cars.Count(c => !(c is PoliceCar)), cars.Count(c => c is PoliceCar));
+            }
         }
     }
 }

@@ -116,6 +116,54 @@ namespace Crossing.Tests
         }
 
         [Fact]
+        public void TheConeBouncesTheBurpHatSpeaksThePartyHatThrowsConfettiAndTheFriendFallsWithHisHat()
+        {
+            IntoLevelWearing(0);
+            Frames(120);
+            float speed = Car.Rigidbody.velocity.z;
+            Fire();
+            Assert.True(Car.Rigidbody.velocity.z > speed + 2f);
+            Assert.True(Said("Boing!"));
+
+            Wear(3);
+            Fire();
+            Assert.True(Said("*BURP*") || Said("Pardon me."));
+
+            var party = Wear(4);
+            Fire();
+            Assert.Equal("Confetti", party.transform.Find("Top").GetChild(0).name);
+
+            var friend = (FriendHat)Wear(5);
+            var rider = friend.GetComponentInChildren<Crossing.Levels.Pedestrians.Pedestrian>();
+            Assert.Same(friend.Rigidbody, friend.PedestrianJoint.connectedBody);
+            Car.DetachAttachment(AttachmentSlot.Hat);
+            Frames(1);
+            Assert.Null(rider.GetComponentInChildren<Joint>());
+        }
+
+        /// <summary>Swaps the hat on the car, and waits out its ability's first cooldown.</summary>
+        static Attachment Wear(int hat)
+        {
+            Car.DetachAttachment(AttachmentSlot.Hat);
+            Car.CreateAttachment(AttachmentSlot.Hat, Example.Parts.Hats[hat]);
+            Frames(130);
+            return Car.Attachments[AttachmentSlot.Hat];
+        }
+
+        static bool Said(string line)
+        {
+            return Object.FindObjectsOfType<Crossing.Effects.DialogEffect>().Any(d => d.GetComponentInChildren<Text>().text == line);
+        }
+
+        static void Fire()
+        {
+            Input.SetAxis("fire", 1f);
+            Frames(2);
+            Input.SetAxis("fire", 0f);
+            Frames(1);
+        }
+
+        [Fact]
         public void FuelBurnsOnlyUnderGasOrBrakeAndRunningOutEndsTheRun()
         {
             IntoLevel();

@@ -169,6 +169,34 @@ namespace Crossing.Tests
         }
 
         [Fact]
+        public void AnUpCloseKillIsSlowedForTheKillCamAndSharedAsASecondClip()
+        {
+            IntoLevel("Docks");
+            var goal = GoalAhead<PedestrianGoal>();
+            goal.SlomoChance = 1f;
+            var mime = goal.Payload.GetComponentInChildren<Pedestrian>();
+            Car.Rigidbody.velocity = Vector3.forward * 15f;
+            MoveCar(mime.transform.position - new Vector3(0f, 0f, 2.5f));
+            Assert.True(Time.timeScale < 1f);
+            var killCam = Object.FindObjectsOfType<Crossing.Cameras.PedestrianCameraPosition>().Single(p => p.Group == Crossing.Cameras.CameraPosition.CameraPositionGroup.CarSlomo);
+            Crossing.Cameras.CrossingCamera.Instance.ChangePosition(killCam);
+            Assert.Same(mime.Head, killCam.DesiredFocus);
+
+            Frames(300);
+            GameMenu.Instance.GameOver("Test");
+            Frames(330);
+            Click("ScoreButton");
+            Frames(60);
+            Click("ShareButton");
+            Frames(60);
+            var photos = ((ShareScreen)Screen).PhotoParent;
+            Assert.Equal(2, photos.childCount);
+            var front = photos.GetChild(1);
+            Click("PhotoRightButton");
+            Assert.NotSame(front, photos.GetChild(1));
+        }
+
+        [Fact]
         public void TheHitchhikerRidesInThePlayersCar()
         {
             IntoLevel();

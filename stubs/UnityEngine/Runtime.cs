@@ -89,6 +89,8 @@ namespace UnityEngine
         public static bool isPlaying { get { return true; } }
         public static int targetFrameRate { get; set; } = -1;
         public static void OpenURL(string url) { Debug.Log("Open URL: " + url); }
+        /// <summary>The player quits: the engine writes PlayerPrefs, as it does on quitting.</summary>
+        public static void Quit() { PlayerPrefs.Save(); }
     }
 
     public static class SleepTimeout
@@ -202,6 +204,7 @@ namespace UnityEngine
         public static void SetKey(KeyCode key, bool down) { if (down) keys.Add(key); else keys.Remove(key); }
         public static void SetTouches(params Touch[] value) { touches = value; }
         public static void SetAcceleration(Vector3 value) { acceleration = value; }
+        public static void SetMousePosition(Vector3 value) { mousePosition = value; }
 
         internal static void BeginFrame()
         {
