@@ -212,18 +212,18 @@ namespace Example
                 position.Index = 10 + i;
             }
             // Looking at a dead pedestrian near the car, in slow motion and at the end.
-            for (int i = 1; i < groups.Length; i += 2)
+            foreach (var group in new[] { CameraPosition.CameraPositionGroup.CarSlomo, CameraPosition.CameraPositionGroup.CarDead })
             {
-                var position = new GameObject("Pedestrian " + groups[i]).AddComponent<PedestrianCameraPosition>();
+                var position = new GameObject("Pedestrian " + group).AddComponent<PedestrianCameraPosition>();
                 position.transform.SetParent(root, false);
                 position.Name = position.name;
-                position.Group = groups[i];
+                position.Group = group;
                 position.MaxRadius = 30f;
                 position.MaxDistanceFromTarget = 15f;
                 position.PedestrianMask = Layers.Mask(Layers.Pedestrian);
                 position.RelativeOffset = new Vector3(4f, 3f, -6f);
                 position.MoveInterpolation = position.LookInterpolation = 0.05f;
-                position.Index = 14 + i;
+                position.Index = 14 + (int)group;
             }
 
             if (info == Levels[0])

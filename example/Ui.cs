@@ -168,8 +168,7 @@ namespace Example
                 {
                     var text = effect.GetComponentInChildren<Text>();
                     if (!effect.gameObject.activeInHierarchy || text == null) continue;
-                    var renderer = effect.GetComponent<CanvasRenderer>();
-                    bool visible = effect.localScale.sqrMagnitude > 0.01f && (renderer == null || renderer.GetColor().a > 0f) && text.color.a > 0f;
+                    bool visible = effect.localScale.sqrMagnitude > 0.01f && effect.GetComponent<CanvasRenderer>().GetColor().a > 0f && text.color.a > 0f;
                     yield return Format("effect {0}: \"{1}\" {2}", effect.name, text.text, visible ? "visible" : "hidden");
                 }
             var camera = CrossingCamera.Instance;

@@ -92,7 +92,6 @@ namespace UnityEngine
         }
         public int layer { get; set; }
         public string tag { get; set; } = "Untagged";
-        public bool CompareTag(string t) { return tag == t; }
         public SceneManagement.Scene scene { get { return new SceneManagement.Scene(sceneData); } }
 
         public void SetActive(bool value)
@@ -177,7 +176,6 @@ namespace UnityEngine
 
     public class MonoBehaviour : Behaviour
     {
-
         public Coroutine StartCoroutine(IEnumerator routine)
         {
             if (!gameObject.activeInHierarchy)
@@ -187,12 +185,6 @@ namespace UnityEngine
             }
             return Engine.StartCoroutine(this, routine);
         }
-        public void StopCoroutine(Coroutine routine) { if (routine != null) routine.done = true; }
-        public void StopCoroutine(IEnumerator routine)
-        {
-            foreach (var c in Engine.coroutines) if (c.owner == this && c.stack.Count > 0 && c.stack.Last() == routine) c.done = true;
-        }
-
     }
 
     public class ScriptableObject : Object
