@@ -203,5 +203,23 @@ namespace Crossing.Tests
             FramesUntil(() => Screen is MainScreen, 300);
             Assert.False(Directory.Exists(clip));
         }
+
+        [Fact]
+        public void APhotoWhoseClipWasNeverSavedLeavesTheShareScreenUsable()
+        {
+            IntoLevel();
+            Frames(60);
+            GameMenu.Instance.GameOver("Test");
+            Frames(330);
+            LevelScore.Instance.Events.Add(new ScoreEvent(Vector3.zero, 10, "Lost") { RawAnimation = Path.Combine(DataPath, "gifs", "none") });
+
+            Click("ScoreButton");
+            Frames(60);
+            Click("ShareButton");
+            Frames(60);
+            var share = (ShareScreen)Screen;
+            Assert.False(Assert.Single(Object.FindObjectsOfType<ScorePhoto>()).Loading);
+            Assert.All(new[] { share.MenuButton, share.RetryButton, share.PhotoLeftButton, share.PhotoRightButton }, b => Assert.True(b.interactable));
+        }
     }
 }

@@ -129,6 +129,7 @@ namespace Crossing.Interface
                 }
                 catch (System.Exception)
                 {
+                    Loading = false;
                     Destroy(gameObject);
                     yield break;
                 }
