@@ -251,8 +251,6 @@ namespace UnityEngine
             return q.normalized;
         }
 
-
-
         public static Quaternion SlerpUnclamped(Quaternion a, Quaternion b, float t)
         {
             float d = Dot(a, b);

@@ -7,7 +7,6 @@ using UnityEngine.EventSystems;
 
 namespace UnityEngine
 {
-
     public sealed class Canvas : Behaviour
     {
         public Camera worldCamera { get; set; }
@@ -137,7 +136,6 @@ namespace UnityEngine.UI
 
     public abstract class MaskableGraphic : Graphic { }
 
-
     public class Text : MaskableGraphic
     {
         [SerializeField] string m_Text = string.Empty;
@@ -147,10 +145,6 @@ namespace UnityEngine.UI
     public class Image : MaskableGraphic
     {
         public Sprite sprite;
-    }
-
-    public class Shadow : MonoBehaviour
-    {
     }
 
     public class Selectable : UIBehaviour
