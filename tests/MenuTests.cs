@@ -60,6 +60,22 @@ namespace Crossing.Tests
             Assert.True(main.InTransition);
             Frames(20);
             Assert.False(main.gameObject.activeSelf);
+
+            // Entered again while its exit still plays, the exit neither hides it nor keeps it
+            // locked, with its enter tweens or without.
+            Click("BackButton");
+            Frames(40);
+            Click("PlayButton");
+            Click("BackButton");
+            Frames(40);
+            Assert.True(main.gameObject.activeSelf);
+            Assert.True(main.PlayButton.interactable);
+            main.EnterTweens.Clear();
+            Click("PlayButton");
+            Click("BackButton");
+            Frames(20);
+            Assert.True(main.gameObject.activeSelf);
+            Assert.True(main.PlayButton.interactable);
         }
 
         [Fact]

@@ -1,3 +1,5 @@
+using UnityEngine;
+
 namespace WellFired.Shared
 {
     public static class OpenFactory
@@ -9,7 +11,11 @@ namespace WellFired.Shared
 
         public static IOpen CreateOpen()
         {
-            // Always returns WinOpen, whatever the platform.
+            // Each desktop platform shows the file in its own file browser.
+            if (Application.platform == RuntimePlatform.OSXEditor || Application.platform == RuntimePlatform.OSXPlayer)
+                return new OSXOpen();
+            if (Application.platform == RuntimePlatform.LinuxEditor || Application.platform == RuntimePlatform.LinuxPlayer)
+                return new LinuxOpen();
             return new WinOpen();
         }
     }

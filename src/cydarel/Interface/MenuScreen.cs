@@ -25,7 +25,7 @@ namespace cydarel.Interface
 		[InspectorCategory("Debug")]
 		public bool InTransition;
 		[InspectorCategory("Debug")]
-		private List<Tween.GoTween> currentTweens = new List<cydarel.Tweening.GoTween>();
+		private List<Tween.AbstractGoTween> currentTweens = new List<cydarel.Tweening.AbstractGoTween>();
 
 		protected override void Awake()
 		{
@@ -46,7 +46,7 @@ namespace cydarel.Interface
 
 			gameObject.SetActive(true);
 
-			if (EnterTweens == null || EnterTweens.Count <= 0)
+			if (EnterTweens == null)
 			{
 				InTransition = false;
 				StateReady();
@@ -64,8 +64,8 @@ namespace cydarel.Interface
 				selectable.interactable = false;
 			}
 
-			// Tweens left from an exit that is still running are destroyed so they don't keep
-			// animating over the enter.
+			// An exit that is still running is destroyed, its flow and its tweens, so it neither
+			// keeps animating over the enter nor hides the screen when it would have ended.
 			currentTweens.ForEach(t => t.destroy());
 			currentTweens.Clear();
 
@@ -75,6 +75,9 @@ namespace cydarel.Interface
 				{
 					selectable.interactable = true;
 				}
+				InTransition = false;
+				StateReady();
+				return;
 			}
 
 			// The chain waits StartingDelay, then plays the flow, where every tween starts at its
@@ -90,6 +93,7 @@ namespace cydarel.Interface
 				currentTweens.AddRange(tweens);
 			}
 			chain.append(flow);
+			currentTweens.Add(chain);
 
 			Tween.Go.addTween(chain);
 			chain.play();
@@ -165,6 +169,7 @@ namespace cydarel.Interface
 				tweens.ForEach(t => flow.insert(t.delay, t));
 				currentTweens.AddRange(tweens);
 			}
+			currentTweens.Add(flow);
 
 			Tween.Go.addTween(flow);
 			flow.play();
@@ -173,6 +178,12 @@ namespace cydarel.Interface
 				InTransition = false;
 				flow.destroy();
 				currentTweens.Clear();
+
+				// As on enter, a screen destroyed before the flow ends is left alone.
+				if (this == null)
+				{
+					return;
+				}
 				gameObject.SetActive(false);
 			});
 		}
