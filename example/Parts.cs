@@ -78,6 +78,7 @@ namespace Example
             {
                 a.ForceMultiplier = 20f;
                 a.ForceRadius = 10f;
+                a.ForceLayers = Layers.Mask(Layers.Traffic, Layers.Pedestrian, Layers.Prop);
                 a.Lines = new[] { "Make way!" };
                 a.EffectPrefab = Particle("Shockwave");
                 a.EffectOffset = new Vector3(0f, -1f, 0f);

@@ -113,6 +113,14 @@ namespace Crossing.Tests
             Frames(2);
             Assert.True(near.Dead);
             Assert.False(far.Dead);
+
+            // Set to push traffic only, it leaves the next pedestrian be.
+            Car.Attachments[AttachmentSlot.Hat].GetComponent<Crossing.Levels.Traffic.Abilities.Shockwave>().ForceLayers = Example.Layers.Mask(Example.Layers.Traffic);
+            var spared = Object.Instantiate(Example.Parts.Pedestrian, Car.transform.position + new Vector3(-4f, 0f, 0f), Quaternion.identity);
+            Input.SetAxis("fire", 0f);
+            Frames(130);
+            Fire();
+            Assert.False(spared.Dead);
         }
 
         [Fact]

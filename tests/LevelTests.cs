@@ -235,6 +235,21 @@ namespace Crossing.Tests
         }
 
         [Fact]
+        public void ATrafficCarWreckedAfterThePlayersHitScoresTheWreckEvenWithNoSmoke()
+        {
+            IntoLevel();
+            var traffic = Object.Instantiate(Example.Parts.TrafficCar, Car.transform.position + new Vector3(0f, 0f, 8f), Car.transform.rotation);
+            traffic.SmokePrefabs = new GameObject[0];
+            Car.Rigidbody.velocity = Vector3.forward * 15f;
+            FramesUntil(() => LevelScore.Instance.Events.Any(e => e.Text == "Fender bender"), 60);
+            Frames(30);
+            traffic.AddDamage(traffic.ExplodeDamageLimit + 1f);
+            Frames(90);
+            Assert.True(traffic.Exploded);
+            Assert.Contains(LevelScore.Instance.Events, e => e.Text == "Wreck");
+        }
+
+        [Fact]
         public void AHardHitKillsAPedestrianForScoreAndWantedLevel()
         {
             IntoLevel();

@@ -85,7 +85,7 @@ namespace Crossing.Levels
         /// </summary>
         public IEnumerator LoadSequence(string name, Deferred deferred)
         {
-            var time = 0.0f;
+            var time = Time.time;
 
             yield return Unload();
             yield return new WaitForEndOfFrame();
@@ -103,11 +103,10 @@ namespace Crossing.Levels
             // Made active so objects created afterwards go into the level scene.
             SceneManager.SetActiveScene(scene);
 
-            // Keeps loading on screen for at least MinLoadingTime even when the load finishes
-            // sooner.
-            while (time < MinLoadingTime)
+            // Keeps loading on screen for at least MinLoadingTime from the start of the sequence,
+            // so only a load that finishes sooner waits.
+            while (Time.time - time < MinLoadingTime)
             {
-                time += Time.deltaTime;
                 yield return new WaitForEndOfFrame();
             }
 

@@ -96,6 +96,8 @@ namespace Crossing.Levels
             {
                 if (BreakScore + Origin.AssistScore > tempScore + tempAssistScore)
                 {
+                    // Opens a grace window of its own, as a hit does, so the break is reported.
+                    lastHitTime = Time.time;
                     tempScore = BreakScore;
                     tempText = BreakScoreText;
                     tempAssistScore = Origin.AssistScore;

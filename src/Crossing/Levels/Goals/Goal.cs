@@ -150,7 +150,7 @@ namespace Crossing.Levels.Goals
             Destroy(gameObject);
         }
 
-        private void OnDestroy()
+        protected virtual void OnDestroy()
         {
             if (LevelGoals.Instance)
                 LevelGoals.Instance.RemoveGoal(this);

@@ -59,8 +59,9 @@ namespace Crossing.Levels.Goals
                 }
             }
 
-            Spawns.ForEach(s => Destroy(s.gameObject));
+            // Each registered spawn point spawns its goal once; the point stays, holding the goal.
             Spawns.ForEach(s => s.Spawn());
+            Spawns.Clear();
         }
 
         private float GetChanceToSpawn()

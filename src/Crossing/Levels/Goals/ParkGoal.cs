@@ -116,7 +116,7 @@ namespace Crossing.Levels.Goals
 
             // Fails only when the player has reached or passed this goal's module, so an empty
             // spot ahead is not failed early.
-            if (withoutPedestriansTime > 1.0f && InfiniteLevelGenerator.InfiniteInstance.PlayerModuleIndex >= moduleIndex)
+            if (withoutPedestriansTime > 1.0f && InfiniteLevelGenerator.InfiniteInstance && InfiniteLevelGenerator.InfiniteInstance.PlayerModuleIndex >= moduleIndex)
             {
                 Crossing.Cameras.CrossingCamera.Instance.ChangePosition(CameraPosition.CameraPositionGroup.CarIngame, false);
                 Fail();
@@ -190,8 +190,10 @@ namespace Crossing.Levels.Goals
             Crossing.Cameras.CrossingCamera.Instance.ChangePosition(CameraPosition.CameraPositionGroup.CarIngame, false);
         }
 
-        private void OnDestroy()
+        protected override void OnDestroy()
         {
+            base.OnDestroy();
+
             if (goalText)
             {
                 goalText.Destroy();

@@ -19,6 +19,7 @@ namespace Crossing.Levels.Pools
 
         protected override void Awake()
         {
+            base.Awake();
             Instance = this;
         }
 

@@ -479,10 +479,11 @@ namespace Crossing.Levels.Traffic
 			}
 
 			GameObject smoke = EffectsFactory.SpawnRandom(SmokePrefabs, transform.position, rotation);
-			smoke.transform.parent = transform;
+			if (smoke)
+				smoke.transform.parent = transform;
 			// With a wreck prefab the car object is destroyed below, so the smoke is moved onto
 			// the wreck to stay alive.
-			if (DestroyedPrefab)
+			if (DestroyedPrefab && smoke)
 			{
 				smoke.transform.parent = destroyedInstance.transform;
 			}

@@ -31,16 +31,15 @@ namespace Crossing.Levels.Traffic
 
         public void Spawn()
         {
-            // The limit is checked only once per call, so one call can go over Limit by up to the
-            // spawner count.
+            // Destroyed police no longer count. The limit is checked only once per call, so one
+            // call can go over Limit by up to the spawner count.
+            spawns.RemoveAll(s => !s);
             if (spawns.Count >= Limit)
                 return;
             
             foreach (PoliceSpawner spawner in policeSpawners)
             {
                 GameObject spawn = spawner.Spawn();
-                // Spawned objects stay in the list after they are destroyed, so the count never
-                // drops.
                 spawns.Add(spawn);
             }
         }

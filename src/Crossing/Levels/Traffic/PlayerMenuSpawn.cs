@@ -35,10 +35,12 @@ namespace Crossing.Levels.Traffic {
             GameObject instance = Instantiate(car.gameObject, transform.position, transform.rotation, transform);
             Car = instance.GetComponent<PlayerMenuCar>();
 
-            // After a second the new car gets an upward jolt at its front, giving it a small hop.
+            // After a second the new car gets an upward jolt at its front, giving it a small hop,
+            // unless another car has taken its place since.
             yield return new WaitForSeconds(1f);
 
-            Car.Rigidbody.AddForceAtPosition(Vector3.up * 2f, Car.transform.position + Car.transform.forward, ForceMode.VelocityChange);
+            if (Car.gameObject == instance)
+                Car.Rigidbody.AddForceAtPosition(Vector3.up * 2f, Car.transform.position + Car.transform.forward, ForceMode.VelocityChange);
         }
 
         public void SpawnAttachment(AttachmentSlot slot, GameObject attachment) {

@@ -1,7 +1,8 @@
 namespace Crossing.Levels.Traffic
 {
     /// <summary>
-    /// Traffic car that always drives at full gas and ignores its desired speed.
+    /// Traffic car that always drives at full gas and ignores its desired speed, until a crash
+    /// stops it.
     /// </summary>
     public class RushCar : TrafficCar
     {
@@ -9,7 +10,8 @@ namespace Crossing.Levels.Traffic
         {
             base.Control();
 
-            GasInput = 1f;
+            if (!Crashed || !StopOnCrash)
+                GasInput = 1f;
         }
     }
 }

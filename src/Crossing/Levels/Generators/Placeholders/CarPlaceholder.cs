@@ -9,6 +9,10 @@ namespace Crossing.Levels.Generators.Placeholders
         public CarPlaceholder(Car car, InfiniteLevelModule module)
             : base(car.Name, module, car.transform)
         {
+            // Without a pool manager the base has already disabled it.
+            if (!Enabled)
+                return;
+
             // Prefabs are matched only by Name; if none matches, the placeholder disables itself.
             Car prefab = poolManager.CarPrefabs.Find(c => c.Name == Name);
 

@@ -9,6 +9,10 @@ namespace Crossing.Levels.Generators.Placeholders
         public PedestrianPlaceholder(Pedestrian pedestrian, InfiniteLevelModule module)
             : base(pedestrian.Name, module, pedestrian.transform)
         {
+            // Without a pool manager the base has already disabled it.
+            if (!Enabled)
+                return;
+
             // Matched by Name against the pool's pedestrian prefabs; the first match wins.
             Pedestrian prefab = poolManager.PedestrianPrefabs.Find(c => c.Name == Name);
 

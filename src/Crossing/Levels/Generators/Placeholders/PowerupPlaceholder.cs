@@ -10,6 +10,10 @@ namespace Crossing.Levels.Generators.Placeholders
         public PowerupPlaceholder(Powerup powerup, InfiniteLevelModule module)
             : base(powerup.Name, module, powerup.transform)
         {
+            // Without a pool manager the base has already disabled it.
+            if (!Enabled)
+                return;
+
             // Matched by Name against the pool's powerup prefabs; with no match the placeholder
             // stays disabled.
             Powerup prefab = poolManager.PowerupPrefabs.Find(c => c.Name == Name);

@@ -9,6 +9,10 @@ namespace Crossing.Levels.Generators.Placeholders
         public PropPlaceholder(Prop prop, InfiniteLevelModule module)
             : base(prop.Name, module, prop.transform)
         {
+            // Without a pool manager the base has already disabled it.
+            if (!Enabled)
+                return;
+
             Prop prefab = poolManager.PropPrefabs.Find(c => c.Name == Name);
 
             if (!prefab)

@@ -38,10 +38,10 @@ namespace Crossing.Levels.Traffic.Abilities
             {
                 Available = false;
                 Timer -= Time.deltaTime;
-
-                if (Timer <= 0)
-                    Available = true;
             }
+
+            if (Timer <= 0)
+                Available = true;
 
             // Input is checked every frame, but Activate ignores it until Available, so held Fire
             // repeats at the cooldown rate.

@@ -27,8 +27,9 @@ namespace Crossing.Levels.Traffic.Abilities
 
         public override void Power()
         {
-            // OverlapSphere ignores ForceLayers here, so every collider in the radius is affected.
-            var overlaps = Physics.OverlapSphere(transform.position, ForceRadius);
+            // Only colliders on ForceLayers in the radius are affected.
+            var overlaps = Physics.OverlapSphere(transform.position, ForceRadius, ForceLayers);
+            var pushed = new System.Collections.Generic.HashSet<Rigidbody>();
 
             foreach (var overlap in overlaps)
             {
@@ -38,11 +39,10 @@ namespace Crossing.Levels.Traffic.Abilities
                 if (pedestrian)
                     pedestrian.Die(0, string.Empty, null);
 
-                // A rigidbody with several colliders is pushed once per collider, so it can
-                // receive the force more than once.
+                // A rigidbody with several colliders is pushed once.
                 var otherRigidbody = overlap.GetComponentInParent<Rigidbody>();
 
-                if (otherRigidbody && otherRigidbody != Car.Rigidbody)
+                if (otherRigidbody && otherRigidbody != Car.Rigidbody && pushed.Add(otherRigidbody))
                     otherRigidbody.AddExplosionForce(otherRigidbody.mass * ForceMultiplier, transform.position, ForceRadius, 1);
             }
 
