@@ -121,6 +121,11 @@ namespace Crossing.Tests
             Assert.True(bubble.GetComponent<CanvasRenderer>().GetColor().a > 0.9f);
             Frames(25);
             Assert.True(!bubble || !bubble.gameObject.activeSelf);
+
+            // Faded, it is back in the chat pool and shows again the next time.
+            EffectInterface.Instance.ChatDialog(PlayerCar.Instance.transform, "Hi again", Color.white, 0.2f);
+            Assert.Equal("Hi again", bubble.GetComponentInChildren<Text>().text);
+            Assert.True(bubble.GetComponent<CanvasRenderer>().GetColor().a > 0.9f);
         }
 
         [Fact]

@@ -44,6 +44,18 @@ namespace Crossing.Tests
             FramesUntil(() => Screen is MainScreen);
             Assert.False(SceneManager.GetSceneByName("Docks").isLoaded);
             Assert.True(SceneManager.GetSceneByName("Menu").isLoaded);
+
+            // A second intro counts down its whole time again.
+            Frames(60);
+            Click("PlayButton");
+            Frames(30);
+            Click("Downtown");
+            Frames(30);
+            Click("NextButton");
+            Frames(40);
+            Click("PlayButton");
+            FramesUntil(() => Screen is IntroScreen);
+            Assert.InRange(Assert.IsType<IntroScreen>(Screen).Timer.Value, 5.9f, 6f);
         }
 
         [Fact]
@@ -219,6 +231,12 @@ namespace Crossing.Tests
             var over = Assert.IsType<GameOverScreen>(Screen);
             Assert.Equal("Out of time", over.Reason);
             Assert.Equal(State.LevelOver, StateManager.Instance.State);
+
+            // The results of a level with no stats still show the coins.
+            Object.Destroy(LevelStats.Instance);
+            Frames(330);
+            Click("ScoreButton");
+            Assert.Equal("Coins: " + LevelScore.Instance.Coins, Assert.IsType<LeaderboardScreen>(Screen).CoinsText.text);
         }
 
         [Fact]

@@ -42,7 +42,7 @@ namespace Crossing
 
 		void Update()
 		{
-			if(!source.isPlaying)
+			if(!source.isPlaying && Playlist.Count > 0)
 			{
 				var index = Playlist.IndexOf(source.clip);
 				var nextIndex = (index + 1) % Playlist.Count;

@@ -206,7 +206,7 @@ namespace Crossing.Cameras
                 // put 1 unit short of the hit.
                 if (FixOcclusionPosition && IsOccluded(out rh))
                 {
-                    desiredPosition = lastFocusPosition + ((DesiredPosition - lastTargetPosition).normalized) * (rh.distance - 1);
+                    desiredPosition = lastFocusPosition + ((DesiredPosition - lastFocusPosition).normalized) * (rh.distance - 1);
                 }
 
                 // Look-ahead along velocity, capped: speed 20, strength 0.5, max 5 gives min(10,

@@ -29,6 +29,10 @@ namespace Crossing.Effects {
 		public Vector3 TargetPositionOffset;
 		public Vector2 Offset;
 
+		/// <summary>The pool a bubble that follows a target goes back to after its fade.</summary>
+		[HideInInspector]
+		public FastPool Pool;
+
 		[Header("Tweens")]
 		public Color StartingImageColor;
 		public Color StartingTextColor;
@@ -59,6 +63,8 @@ namespace Crossing.Effects {
 
 			text.color = StartingTextColor;
 			image.color = color;
+			// A pooled bubble comes back with the alpha its last fade left on the renderer.
+			canvasRenderer.SetAlpha(1);
 
 			var timeToFade = duration;
 			// A duration of zero or less falls back to the inspector Duration. The text stays
@@ -68,15 +74,13 @@ namespace Crossing.Effects {
 
 			var c = new cydarel.Tweening.GoTweenConfig();
 			// The fade keeps the bubble's colour and only drives alpha to 0. When it finishes, the
-			// object goes back to the dialog pool rather than being destroyed.
+			// object goes back to the pool it was taken from rather than being destroyed.
 			c.addTweenProperty(new CanvasRendererColorProperty(new Color(color.r, color.g, color.b, 0), false));
 			c.delay = timeToFade;
 			c.easeType = cydarel.Tweening.GoEaseType.CubicIn;
 
-			// This always returns the object to DialogPool, including when it was taken from
-			// ChatDialogPool.
 			var tween = new GoTween(canvasRenderer, FadeOutDuration, c, (t) => {
-				EffectInterface.Instance.DialogPool.FastDestroy(gameObject);
+				Pool.FastDestroy(gameObject);
 			});
 			tween.autoRemoveOnComplete = true;
 			Go.addTween(tween);
@@ -101,8 +105,9 @@ namespace Crossing.Effects {
 			c.delay = timeToFade;
 			c.easeType = cydarel.Tweening.GoEaseType.CubicIn;
 
+			// A bubble at a world position was instantiated, not pooled, so it is destroyed.
 			var tween = new GoTween(canvasRenderer, FadeOutDuration, c, (t) => {
-				EffectInterface.Instance.DialogPool.FastDestroy(gameObject);
+				Destroy(gameObject);
 			});
 			tween.autoRemoveOnComplete = true;
 			Go.addTween(tween);
@@ -258,7 +263,11 @@ namespace Crossing.Effects {
 				return;
 
 			GameObject go = SpawnWorldFromPool(DialogPool, target.position);
+			if (!go)
+				return;
+
 			DialogEffect de = go.GetComponentInChildren<DialogEffect>();
+			de.Pool = DialogPool;
 			de.Initialize(target, line, color, destroyTime);
 		}
 
@@ -267,6 +276,9 @@ namespace Crossing.Effects {
 				return;
 
 			GameObject go = SpawnWorld(DialogEffectPrefab.gameObject, worldPosition);
+			if (!go)
+				return;
+
 			DialogEffect de = go.GetComponentInChildren<DialogEffect>();
 			de.Initialize(worldPosition, line, color, destroyTime);
 		}
@@ -280,7 +292,7 @@ namespace Crossing.Effects {
 				return;
 		
 			DialogEffect de = go.GetComponentInChildren<DialogEffect>();
-		
+			de.Pool = ChatDialogPool;
 			de.Initialize(target, line, color, duration);
 		}
 
@@ -289,6 +301,9 @@ namespace Crossing.Effects {
 				return;
 
 			GameObject go = SpawnWorld(ChatDialogEffectPrefab.gameObject, worldPosition);
+			if (!go)
+				return;
+
 			DialogEffect de = go.GetComponentInChildren<DialogEffect>();
 			de.Initialize(worldPosition, line, color, duration);
 		}
@@ -565,6 +580,8 @@ namespace Crossing.Effects {
 		}
 
 		public void Destroy() {
+			// Without a target the label can't be seen, so Update shrinks it where it is.
+			TargetTransform = null;
 			StartCoroutine(DestroyCoroutine());
 		}
 

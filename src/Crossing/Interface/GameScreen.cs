@@ -302,6 +302,7 @@ namespace Crossing.Interface
             LevelScore.Instance.OnScoreAdd.RemoveListener(OnScoreAdd);
             LevelScore.Instance.OnTempScoreAdd.RemoveListener(OnTempScoreAdd);
             LevelScore.Instance.OnCoinAdd.RemoveListener(OnCoinAdd);
+            LevelScore.Instance.OnChaosAdd.RemoveListener(OnChaosAdd);
 
             if (PoliceController.Instance)
             {
@@ -309,7 +310,10 @@ namespace Crossing.Interface
             }
 
             // Hides the driving controls by switching their sub-menu to its "Empty" screen.
-            ControlsMenu.ChangeScreen("Empty", true);
+            if (ControlsMenu)
+            {
+                ControlsMenu.ChangeScreen("Empty", true);
+            }
         }
         private void OnScoreAdd(int score)
         {

@@ -29,9 +29,13 @@ namespace Crossing.Interface
         [InspectorCategory("Hierarchy")]
         public Text LevelDescription;
 
+        private float? duration;
+
         public override void Initialize(Menu menu)
         {
             base.Initialize(menu);
+
+            duration = Timer;
 
             if (ForwardButton)
             {
@@ -52,6 +56,9 @@ namespace Crossing.Interface
             // Entering LevelIntro here is paired with the switch to Level in StateExit, so the
             // level state is set however the screen is left.
             StateManager.Instance.Change(State.LevelIntro);
+
+            // Each intro counts down the whole time again.
+            Timer = duration;
 
             if (Settings.Values.Everyplay)
             {
@@ -79,8 +86,8 @@ namespace Crossing.Interface
         {
             base.StateUpdate();
 
-            // Once the timer goes below zero it is not reset, so ChangeScreen is called again on
-            // each frame until the screen actually exits.
+            // Once the timer goes below zero, ChangeScreen is called again on each frame until the
+            // screen actually exits.
             if (Timer.HasValue)
             {
                 Timer -= Time.deltaTime;

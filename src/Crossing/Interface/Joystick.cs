@@ -120,10 +120,10 @@ namespace Crossing.Interface
                 }
             }
 
-            // With no touch, screen point (0,0) is converted, so the position is taken relative to
-            // the bottom-left corner instead of the centre.
+            // With no touch the stick rests at the background's centre, with no deflection.
             Vector2 center = pos.HasValue ? (Vector2)pos.Value : Vector2.zero;
-            RectTransformUtility.ScreenPointToLocalPointInRectangle(Background.rectTransform, center, CrossingCamera.Instance.Camera, out center);
+            if (pos.HasValue)
+                RectTransformUtility.ScreenPointToLocalPointInRectangle(Background.rectTransform, center, CrossingCamera.Instance.Camera, out center);
             float dist = center.magnitude;
             // The dead zone is InnerCutoff, and full deflection is reached OuterCutoff short of
             // the rim. For example, width 200, inner 10, outer 20: (dist-10)/70, so dist 45 gives

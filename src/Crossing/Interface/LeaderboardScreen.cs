@@ -236,9 +236,8 @@ namespace Crossing.Interface
                 });
             }
             
-            if (DistanceText)
+            if (DistanceText && LevelStats.Instance)
             {
-                // Unlike the stats lists above, LevelStats.Instance is not null-checked here.
                 DistanceText.text = string.Format(DistanceFormat, LevelStats.Instance.Distance);
             }
 

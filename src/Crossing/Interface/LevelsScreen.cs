@@ -32,12 +32,8 @@ namespace Crossing.Interface
                 button.Initialize(levelInfo.Instance);
             });
 
-            // A listener is added on every entry and never removed, so they pile up; each click
-            // then runs Back once per prior entry.
-            BackButton.onClick.AddListener(delegate
-            {
-                Back();
-            });
+            // Added on every entry and removed again on exit, so one click runs Back once.
+            BackButton.onClick.AddListener(Back);
         }
 
         public override void StateReady()
@@ -74,6 +70,8 @@ namespace Crossing.Interface
         public override void StateExit()
         {
             base.StateExit();
+
+            BackButton.onClick.RemoveListener(Back);
         }
 
         private void Next()

@@ -147,7 +147,7 @@ namespace Crossing.Interface
                 selectable.interactable = !this.saving && !this.loading;
             }
 
-            if (!this.InTransition && !this.saving)
+            if (!this.InTransition && !this.saving && !this.loading)
             {
                 if (InputWrapper.Instance.Forward)
                 {

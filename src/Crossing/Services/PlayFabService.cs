@@ -124,9 +124,18 @@ namespace Crossing.Services
 
 					d.Resolve(r);
 				})
-					// Login fail, try to register.
+					// Login fail: an unknown account or a wrong password registers a new one; any other
+					// failure, such as a lost connection, keeps the stored account for the next login.
 					.Fail(loginError =>
 				{
+					var error = loginError as PlayFabError;
+					if (error == null || (error.Error != PlayFabErrorCode.AccountNotFound && error.Error != PlayFabErrorCode.InvalidUsernameOrPassword))
+					{
+						this.Active = false;
+						d.Reject(loginError);
+						return;
+					}
+
 					var username = NameGenerator.Name();
 					var password = NameGenerator.Password();
 					PlayFabWrapper.RegisterPlayFabUser(username, password, username, null)
@@ -343,7 +352,7 @@ namespace Crossing.Services
 					var storeItem = new StoreItem();
 					storeItem.ID = item.ItemId;
 					storeItem.Class = StoreItemClass.None;
-					if(ItemClassMapping.ContainsKey(item.ItemClass))
+					if(item.ItemClass != null && ItemClassMapping.ContainsKey(item.ItemClass))
 						storeItem.Class = ItemClassMapping[item.ItemClass];
 
 					storeItem.Name = item.DisplayName;

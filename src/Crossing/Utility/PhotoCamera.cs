@@ -77,6 +77,8 @@ namespace Crossing.Utility
             screenshot.ReadPixels(new Rect(0, 0, camera.targetTexture.width, camera.targetTexture.height), 0, 0);
             screenshot.Apply();
             Debug.Log("Screenshot", this);
+            // Nothing keeps the capture, so its texture is released at once.
+            Destroy(screenshot);
 
             RenderTexture.active = oldRenderTexture;
 

@@ -62,7 +62,7 @@ namespace Crossing.Utility.Pools
             }
             else
             {
-                ret = GameObject.Instantiate(modulePrefab.gameObject);
+                ret = GameObject.Instantiate(modulePrefab.gameObject, position, rotation);
             }
 
             InfiniteLevelModule module = ret.GetComponent<InfiniteLevelModule>();
