@@ -400,9 +400,9 @@ namespace Crossing.Effects {
 		}
 
 		public static GameObject Explosion(Vector3 position, float radius, float force, float damage, LayerMask layers) {
-			// Every collider hit is handled on its own, so an object with several colliders on
-			// these layers is damaged and pushed once per collider.
+			// A car or body with several colliders on these layers is damaged or pushed once.
 			var cols = Physics.OverlapSphere(position, radius, layers);
+			var hit = new HashSet<Component>();
 			foreach (var col in cols) {
 
 				var f = force;
@@ -417,7 +417,7 @@ namespace Crossing.Effects {
 				}
 
 				Car c = col.GetComponentInParent<Car>();
-				if (c) {
+				if (c && hit.Add(c)) {
 					float dist = Vector3.Distance(c.transform.position, position);
 					// Damage falls off linearly with the distance from the car's pivot to the
 					// blast centre. For example, radius 10, distance 4 and damage 50 give
@@ -428,7 +428,7 @@ namespace Crossing.Effects {
 				}
 
 				Rigidbody r = col.GetComponentInParent<Rigidbody>();
-				if (r) {
+				if (r && hit.Add(r)) {
 					// The upwards modifier of 2 lifts the point the force is applied from, which
 					// throws bodies upward as well as outward.
 					r.AddExplosionForce(f, position, radius, 2f);
