@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class GlobalStats : MonoBehaviour {
+
+	void Start () {
+	
+	}
+	
+	void Update () {
+	
+	}
+}
