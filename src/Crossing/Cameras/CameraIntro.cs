@@ -46,17 +46,17 @@ namespace Crossing.Cameras
         private void NextWaypoint()
         {
             // -1 makes the first call pick index 0; with no waypoints, -1 >= -1 finishes at once.
-            int wi = -1;
-            if (CurrentWaypoint) { wi = Waypoints.IndexOf(CurrentWaypoint); }
-            if (wi >= Waypoints.Count - 1)
+            int waypointIndex = -1;
+            if (CurrentWaypoint) { waypointIndex = Waypoints.IndexOf(CurrentWaypoint); }
+            if (waypointIndex >= Waypoints.Count - 1)
             {
                 // Without AutoFinish the camera stays on the last waypoint.
                 if (AutoFinish) { CrossingCamera.Instance.FinishIntro(); }
                 return;
             }
 
-            wi++;
-            CurrentWaypoint = Waypoints[wi];
+            waypointIndex++;
+            CurrentWaypoint = Waypoints[waypointIndex];
 
             MoveInterpolation = CurrentWaypoint.MoveInterpolation;
             LookInterpolation = CurrentWaypoint.LookInterpolation;

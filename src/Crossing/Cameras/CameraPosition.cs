@@ -173,11 +173,11 @@ namespace Crossing.Cameras
             if (PlayerCar.Instance && !PlayerCar.Instance.Exploding && !PlayerCar.Instance.Exploded)
             {
                 float fullSpeed = PlayerCar.Instance.CarController.maxspeed;
-                float maxSpeed = PlayerCar.Instance.CarController.speed;
+                float speed = PlayerCar.Instance.CarController.speed;
 
                 // FOV widens over the top 20% of speed: maxspeed 100, speed 90 gives (90-80)/20 =
                 // 0.5, halfway from MinFov to MaxFov; below 80 it stays MinFov.
-                float t = (maxSpeed - fullSpeed*0.8f) / (fullSpeed * 0.2f);
+                float t = (speed - fullSpeed*0.8f) / (fullSpeed * 0.2f);
                 t = Mathf.Clamp01(t);
 
                 desiredFov = Mathf.Lerp(MinFov, MaxFov, t);
@@ -201,12 +201,12 @@ namespace Crossing.Cameras
             }
             else if (Target && TargetRegistry && TargetRegistry.InZone(LevelZone.ZoneType.Camera))
             {
-                RaycastHit rh;
+                RaycastHit hit;
                 // Occlusion is only corrected here, so FixedRotation also skips it; the camera is
                 // put 1 unit short of the hit.
-                if (FixOcclusionPosition && IsOccluded(out rh))
+                if (FixOcclusionPosition && IsOccluded(out hit))
                 {
-                    desiredPosition = lastFocusPosition + ((DesiredPosition - lastFocusPosition).normalized) * (rh.distance - 1);
+                    desiredPosition = lastFocusPosition + ((DesiredPosition - lastFocusPosition).normalized) * (hit.distance - 1);
                 }
 
                 // Look-ahead along velocity, capped: speed 20, strength 0.5, max 5 gives min(10,

@@ -114,16 +114,16 @@ namespace Crossing.Cameras
 
         void LateUpdate()
         {
-            float lerp = Position ? Position.MoveInterpolation : DefaultMoveInterpolation;
-            float rerp = Position ? Position.LookInterpolation : DefaultLookInterpolation;
-            float ferp = DefaultFovInterpolation;
+            float moveInterpolation = Position ? Position.MoveInterpolation : DefaultMoveInterpolation;
+            float lookInterpolation = Position ? Position.LookInterpolation : DefaultLookInterpolation;
+            float fovInterpolation = DefaultFovInterpolation;
 
             // The intro drives the camera only while it has a waypoint and the intro screen is
             // showing.
             if (Intro && Intro.CurrentWaypoint && GameMenu.Instance.CurrentScreen is IntroScreen)
             {
-                lerp = Intro.MoveInterpolation;
-                rerp = Intro.LookInterpolation;
+                moveInterpolation = Intro.MoveInterpolation;
+                lookInterpolation = Intro.LookInterpolation;
 
                 UpdateIntroDesired();
             }
@@ -135,9 +135,9 @@ namespace Crossing.Cameras
             // Each value is the share of the gap left after one second: 0.05 at 60 fps moves about
             // 4.9% per frame; 0 snaps, 1 never moves. Unscaled time keeps the camera moving when
             // the time scale changes.
-            transform.position = Vector3.Lerp(transform.position, DesiredPosition, 1 - Mathf.Pow(lerp, Time.unscaledDeltaTime));
-            transform.rotation = Quaternion.Slerp(transform.rotation, DesiredRotation, 1 - Mathf.Pow(rerp, Time.unscaledDeltaTime));
-            Camera.fieldOfView = Mathf.Lerp(Camera.fieldOfView, DesiredFov, 1 - Mathf.Pow(ferp, Time.unscaledDeltaTime));
+            transform.position = Vector3.Lerp(transform.position, DesiredPosition, 1 - Mathf.Pow(moveInterpolation, Time.unscaledDeltaTime));
+            transform.rotation = Quaternion.Slerp(transform.rotation, DesiredRotation, 1 - Mathf.Pow(lookInterpolation, Time.unscaledDeltaTime));
+            Camera.fieldOfView = Mathf.Lerp(Camera.fieldOfView, DesiredFov, 1 - Mathf.Pow(fovInterpolation, Time.unscaledDeltaTime));
 
             if (depthOfField)
             {

@@ -59,8 +59,8 @@ namespace Crossing.Cameras
             // IsOccluded reads DesiredPosition, so it must be computed first.
             UpdateDesired();
 
-            RaycastHit rh;
-            if (IsOccluded(out rh))
+            RaycastHit hit;
+            if (IsOccluded(out hit))
             {
                 // If our camera is behind things, cancel
                 CrossingCamera.Instance.ChangePosition(Group);
@@ -72,12 +72,9 @@ namespace Crossing.Cameras
         {
             base.UpdateTarget();
 
-            float dist;
-
             // Needs both Focus and Target; the base call fills them from the player car when
             // unset.
-            Vector3 targetvec = Focus.position - Target.position;
-            dist = targetvec.magnitude;
+            float dist = (Focus.position - Target.position).magnitude;
 
             Vector3 dir = (Focus.position - Target.position).normalized;
             // Keeps the focus within MaxDistanceFromTarget of Target: 30 away with a max of 10
