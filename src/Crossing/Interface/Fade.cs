@@ -59,7 +59,7 @@ namespace Crossing.Interface
 
             GoTweenConfig tweenConfig = new GoTweenConfig();
 
-            tweenConfig.colorProp("color", new Color(0f, 0f, 0f, 0.0f), false);
+            tweenConfig.colorProp("color", Color.clear, false);
 
             // Time-scale independent, so fades still run while the game is paused at timeScale 0.
             tweenConfig.propertyUpdateType = GoUpdateType.TimeScaleIndependentUpdate;
@@ -78,7 +78,7 @@ namespace Crossing.Interface
 
         public void FadeInInstant()
         {
-            fadeImage.color = new Color(0f, 0f, 0f, 0.0f);
+            fadeImage.color = Color.clear;
         }
 
         public Promise FadeOut()
@@ -89,7 +89,7 @@ namespace Crossing.Interface
 
             GoTweenConfig tweenConfig = new GoTweenConfig();
 
-            tweenConfig.colorProp("color", new Color(0f, 0f, 0f, 1f), false);
+            tweenConfig.colorProp("color", Color.black, false);
 
             tweenConfig.propertyUpdateType = GoUpdateType.TimeScaleIndependentUpdate;
             tweenConfig.easeType = FadeEase;
@@ -107,7 +107,7 @@ namespace Crossing.Interface
 
         public void FadeOutInstant()
         {
-            fadeImage.color = new Color(0f, 0f, 0f, 1f);
+            fadeImage.color = Color.black;
         }
     }
 }

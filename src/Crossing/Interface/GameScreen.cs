@@ -231,10 +231,10 @@ namespace Crossing.Interface
             bool hasBusted = false;
             if (BustedFill && PlayerCar.Instance && PoliceController.Instance)
             {
-                float width2 = PoliceController.Instance.Busted;
+                float bustedWidth = PoliceController.Instance.Busted;
                 // The busted meter only shows above 10 %.
-                if (width2 > 0.1f) { hasBusted = true; }
-                BustedFill.transform.localScale = new Vector3(width2, 1f, 1f);
+                if (bustedWidth > 0.1f) { hasBusted = true; }
+                BustedFill.transform.localScale = new Vector3(bustedWidth, 1f, 1f);
             }
 
             if (BustedParent)

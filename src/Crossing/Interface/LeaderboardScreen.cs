@@ -175,13 +175,11 @@ namespace Crossing.Interface
                 var score = LevelScore.Instance.Score;
 
                 var promises = new List<Promise>();
-                var submit = ServiceManager.Instance.LeaderboardService.SubmitScore(name, score);
-                promises.Add(submit);
+                promises.Add(ServiceManager.Instance.LeaderboardService.SubmitScore(name, score));
 
                 if (LevelStats.Instance)
                 {
-                    var submit2 = ServiceManager.Instance.LeaderboardService.SubmitScore(LeaderboardName.TotalDistance, Mathf.FloorToInt(LevelStats.Instance.Distance));
-                    promises.Add(submit2);
+                    promises.Add(ServiceManager.Instance.LeaderboardService.SubmitScore(LeaderboardName.TotalDistance, Mathf.FloorToInt(LevelStats.Instance.Distance)));
                 }
 
                 var sequence = Promise.All(promises.ToArray());
@@ -214,11 +212,11 @@ namespace Crossing.Interface
             {
                 // The total distance comes from the cached position read straight away, so it can
                 // come before this run's submission is reflected.
-                var positon = ServiceManager.Instance.LeaderboardService.GetPlayerPosition(LeaderboardName.TotalDistance);
+                var position = ServiceManager.Instance.LeaderboardService.GetPlayerPosition(LeaderboardName.TotalDistance);
 
-                if (positon != null)
+                if (position != null)
                 {
-                    totalDistance = positon.Score;
+                    totalDistance = position.Score;
                 }
             }
 

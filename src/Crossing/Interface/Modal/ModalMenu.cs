@@ -33,9 +33,7 @@ namespace Crossing.Interface.Modal
         public LoadingScreen Loading()
         {
             // The cast yields null if ChangeScreen returns something other than a LoadingScreen.
-            var screen = ChangeScreen<LoadingScreen>(true) as LoadingScreen;
-
-            return screen;
+            return ChangeScreen<LoadingScreen>(true) as LoadingScreen;
         }
 
         public void Hide()
