@@ -131,7 +131,7 @@ namespace Crossing.Interface
                 ChangeCameraButton.onClick.AddListener(() =>
                 {
                     CrossingCamera.Instance.ChangePosition();
-                });;
+                });
             }
         }
 
@@ -180,8 +180,8 @@ namespace Crossing.Interface
                 startingCurrency = ServiceManager.Instance.StoreService.GetCurrency();
             }
 
-            // -1 matches SleepTimeout.NeverSleep, so the screen stays awake during play.
-            Screen.sleepTimeout = -1;
+            // The screen stays awake during play.
+            Screen.sleepTimeout = SleepTimeout.NeverSleep;
         }
 
         IEnumerator ShowControls()
@@ -270,8 +270,7 @@ namespace Crossing.Interface
                     int index = StarsParent.childCount - i - 1;
                     var wantedStar = PoliceController.Instance.WantedStars[index];
 
-                    Color desColor = wantedStar.Active ? StarActiveColor : StarInactiveColor;
-                    image.color = desColor;
+                    image.color = wantedStar.Active ? StarActiveColor : StarInactiveColor;
                 }
             }
 

@@ -167,21 +167,21 @@ namespace Crossing.Interface
                 {
                     // Each .raw file must hold exactly width×height×3 bytes of RGB24 data for
                     // LoadRawTextureData to accept it.
-                    var temp = new Texture2D(width, height, TextureFormat.RGB24, false);
-                    temp.hideFlags = HideFlags.HideAndDontSave;
-                    temp.wrapMode = TextureWrapMode.Clamp;
-                    temp.filterMode = FilterMode.Bilinear;
-                    temp.anisoLevel = 0;
+                    var texture = new Texture2D(width, height, TextureFormat.RGB24, false);
+                    texture.hideFlags = HideFlags.HideAndDontSave;
+                    texture.wrapMode = TextureWrapMode.Clamp;
+                    texture.filterMode = FilterMode.Bilinear;
+                    texture.anisoLevel = 0;
 
                     var file = files[i];
 
                     var bytes = File.ReadAllBytes(file);
-                    temp.LoadRawTextureData(bytes);
-                    temp.Apply();
+                    texture.LoadRawTextureData(bytes);
+                    texture.Apply();
 
-                    textures.Add(temp);
+                    textures.Add(texture);
 
-                    var sprite = Sprite.Create(temp, new Rect(0, 0, width, height), Vector2.one * 0.5f);
+                    var sprite = Sprite.Create(texture, new Rect(0, 0, width, height), Vector2.one * 0.5f);
                     sprites.Add(sprite);
                     // Loading one frame per frame spreads the file reads and uploads over time
                     // instead of stalling a single frame.
@@ -248,7 +248,7 @@ namespace Crossing.Interface
             }
             if (sprites.Count <= 0)
             {
-                yield return new WaitForSecondsRealtime(1f * 0.1f);
+                yield return new WaitForSecondsRealtime(0.1f);
             }
             StartCoroutine(Animate());
         }

@@ -29,19 +29,19 @@ namespace Crossing.Interface.Navigation
                 // The first entry is the fallback. If it has been destroyed and every other entry
                 // too, policeCar stays falsy and null is returned.
                 var policeCar = PoliceController.Instance.PoliceCars[0];
-                foreach (var box in PoliceController.Instance.PoliceCars)
+                foreach (var car in PoliceController.Instance.PoliceCars)
                 {
-                    if (!box)
+                    if (!car)
                     {
                         continue;
                     }
                     // Squared distance is enough for picking the nearest and saves a square root
                     // per car.
-                    var sqrDistance = (box.transform.position - Origin.position).sqrMagnitude;
+                    var sqrDistance = (car.transform.position - Origin.position).sqrMagnitude;
                     if (sqrDistance < closest)
                     {
                         closest = sqrDistance;
-                        policeCar = box;
+                        policeCar = car;
                     }
                 }
 
