@@ -98,7 +98,6 @@ namespace Crossing.Services
 
 		public Promise Initialize()
 		{
-			var d = new Deferred();
 			this.Initialized = true;
 
 			return PromiseFactory.StartNewDelayed(0.5f, null);
@@ -317,12 +316,12 @@ namespace Crossing.Services
 		{
 			var promises = new List<Promise>();
 
-			var prefabsOptions = new GetPlayerCombinedInfoRequestParams()
+			var options = new GetPlayerCombinedInfoRequestParams()
 			{
 				GetUserVirtualCurrency = true,
 				GetUserInventory = true,
 			};
-			var inventoryPromise = PlayFabWrapper.GetPlayerCombinedInfo(prefabsOptions, null)
+			var inventoryPromise = PlayFabWrapper.GetPlayerCombinedInfo(options, null)
 				.Then(info =>
 			{
 				this.currency = 0;

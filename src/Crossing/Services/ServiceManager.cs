@@ -33,7 +33,7 @@ namespace Crossing.Services
             // each role below.
             Services.AddRange(GetComponentsInChildren<IService>());
 
-            List<Promise> temp = new List<Promise>();
+            List<Promise> promises = new List<Promise>();
             foreach (IService s in Services)
             {
                 // Captured per iteration so each callback refers to its own service rather than a
@@ -62,16 +62,16 @@ namespace Crossing.Services
 
 
                 });
-                temp.Add(p);
+                promises.Add(p);
             }
 
             // Login starts only after every service has initialized, so the role fields are
             // already assigned when the refresh stage reads them.
-            Promise.All(temp.ToArray()).Then((p) =>
+            Promise.All(promises.ToArray()).Then((p) =>
             {
                 // The list is reused for each stage, so it is emptied before collecting the next
                 // batch of promises.
-                temp.Clear();
+                promises.Clear();
 
                 foreach (IService s in Services)
                 {
@@ -79,35 +79,32 @@ namespace Crossing.Services
                     {
                     });
 
-                    temp.Add(p2);
+                    promises.Add(p2);
                 }
 
-                return Promise.All(temp.ToArray());
+                return Promise.All(promises.ToArray());
             }).Then((p) =>
             {
-                temp.Clear();
+                promises.Clear();
 
                 // A role stays null when no child implements it, and that refresh is simply
                 // skipped.
                 if (DataService != null)
                 {
-                    Promise p2 = DataService.RefreshData();
-                    temp.Add(p2);
+                    promises.Add(DataService.RefreshData());
                 }
 
                 if (LeaderboardService != null)
                 {
-                    Promise p2 = LeaderboardService.RefreshLeaderboards();
-                    temp.Add(p2);
+                    promises.Add(LeaderboardService.RefreshLeaderboards());
                 }
 
                 if (StoreService != null)
                 {
-                    Promise p2 = StoreService.RefreshStores();
-                    temp.Add(p2);
+                    promises.Add(StoreService.RefreshStores());
                 }
 
-                return Promise.All(temp.ToArray());
+                return Promise.All(promises.ToArray());
             });
         }
 
