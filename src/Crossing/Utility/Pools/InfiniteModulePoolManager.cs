@@ -54,23 +54,23 @@ namespace Crossing.Utility.Pools
         }
         public GameObject Spawn(InfiniteLevelModule modulePrefab, Vector3 position, Quaternion rotation)
         {
-            GameObject ret = null;
+            GameObject instance = null;
 
             if (ModulePools.ContainsKey(modulePrefab.gameObject))
             {
-                ret = ModulePools[modulePrefab.gameObject].FastInstantiate(position, rotation, null);
+                instance = ModulePools[modulePrefab.gameObject].FastInstantiate(position, rotation, null);
             }
             else
             {
-                ret = GameObject.Instantiate(modulePrefab.gameObject, position, rotation);
+                instance = GameObject.Instantiate(modulePrefab.gameObject, position, rotation);
             }
 
-            InfiniteLevelModule module = ret.GetComponent<InfiniteLevelModule>();
+            InfiniteLevelModule module = instance.GetComponent<InfiniteLevelModule>();
             // OnSpawn is deferred to the end of the frame, so the caller can finish positioning
             // the module first.
             StartCoroutine(DelayedOnSpawn(module));
 
-            return ret;
+            return instance;
         }
 
         private IEnumerator DelayedOnSpawn(InfiniteLevelModule module)
