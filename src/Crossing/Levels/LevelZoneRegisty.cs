@@ -23,8 +23,7 @@ namespace Crossing.Levels
 			// One flag per ZoneType, indexed by the enum's integer value.
 			Zones = new bool[values.Length];
 
-			var car = GetComponentInParent<PlayerCar>();
-			isPlayer = car;
+			isPlayer = GetComponentInParent<PlayerCar>();
 
 			rigidbody = GetComponentInChildren<Rigidbody>();
 		}

@@ -115,9 +115,6 @@ namespace Crossing.Levels
             if (collision.contacts.Length <= 0 || Broken || (Once && Hits > 0))
                 return;
 
-            var contact = collision.contacts[0];
-            var otherRigidbody = collision.rigidbody;
-
             // True only when the other object's layer bit is set in ScoreLayers, e.g. layer 8
             // needs bit 256.
             var layerContains = (ScoreLayers & 1 << collision.gameObject.layer) == 1 << collision.gameObject.layer;

@@ -16,7 +16,7 @@ namespace Crossing.Levels.Goals
         public void Spawn()
         {
             GameObject prefab = GoalPrefabs[Random.Range(0, GoalPrefabs.Length)];
-            GameObject instance = Instantiate(prefab) as GameObject;
+            GameObject instance = Instantiate(prefab);
             instance.name = prefab.name;
 
             // Local coordinates are kept and then zeroed, so the goal sits exactly on the spawn

@@ -71,11 +71,10 @@ namespace Crossing.Levels.Traffic {
 
             Vision();
 
-            float minObstacleDistance = 0f;
             // Closing speed clamped at zero. When zero, obstacleTime divides by zero and becomes
             // positive infinity (or NaN at exactly the safe distance), so an obstacle pulling away
             // never triggers braking.
-            float obstacleSpeed = Mathf.Max(minObstacleDistance, Rigidbody.velocity.magnitude - ObstacleRelativeSpeed);
+            float obstacleSpeed = Mathf.Max(0f, Rigidbody.velocity.magnitude - ObstacleRelativeSpeed);
             // Example: 20 m away, safe gap 5 m, closing at 10 m/s gives 1.5 s. Inside the safe gap
             // the value turns negative and always brakes.
             float obstacleTime = (ObstacleDistance - safeDistance) / obstacleSpeed;

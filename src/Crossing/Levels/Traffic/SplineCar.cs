@@ -109,10 +109,6 @@ namespace Crossing.Levels.Traffic
 
                 splineDistance = Spline.TFToDistance(splineTF);
 
-                Vector3 currentDirection = Spline.GetTangentFast(splineTF);
-                Vector3 currentGlobalDirection = Spline.transform.TransformDirection(currentDirection);
-                float targetRotation = Mathf.Atan2(currentGlobalDirection.z, currentGlobalDirection.x) * Mathf.Rad2Deg;
-
                 var currentSplinePos = Spline.InterpolateFast(splineTF);
                 nearestSplineWorldPosition = Spline.ToWorldPosition(currentSplinePos);
 

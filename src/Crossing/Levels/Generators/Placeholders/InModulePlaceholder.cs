@@ -67,7 +67,7 @@ namespace Crossing.Levels.Generators.Placeholders
 
         public virtual void Setup()
         {
-            instance = Object.Instantiate(Prefab) as GameObject;
+            instance = Object.Instantiate(Prefab);
 
             // Setup instance.
             instance.name = Prefab.name;
