@@ -74,9 +74,9 @@ namespace Crossing.Levels
 
         public Promise Load(string name)
         {
-            var def = new Deferred();
-            StartCoroutine(LoadSequence(name, def));
-            return def.Promise;
+            var deferred = new Deferred();
+            StartCoroutine(LoadSequence(name, deferred));
+            return deferred.Promise;
         }
 
         /// <summary>

@@ -97,22 +97,22 @@ namespace Crossing.Levels.Pedestrians
 			// Bone lookup matches name substrings; the forearm test comes first so
 			// "lowerarm_right" is not taken as a hand. A later match with the same key overwrites
 			// an earlier one.
-			foreach (Transform transform_ in transforms)
+			foreach (Transform bone in transforms)
 			{
-				string name = transform_.gameObject.name.ToLowerInvariant();
+				string name = bone.gameObject.name.ToLowerInvariant();
 
 				if ((name.Contains("lowerarm") || name.Contains("forearm")) &&
 					name.Contains("right"))
 				{
-					LowerArmRight = transform_;
+					LowerArmRight = bone;
 				}
 				else if (name.Contains("hand") && name.Contains("right"))
 				{
-					HandRight = transform_;
+					HandRight = bone;
 				}
 				else if (name.Contains("head"))
 				{
-					Head = transform_;
+					Head = bone;
 				}
 			}
 

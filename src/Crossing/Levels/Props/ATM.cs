@@ -17,7 +17,7 @@ namespace Crossing.Levels.Props
       var car = collision.gameObject.GetComponentInParent<Traffic.PlayerCar>();
 
       // Coins pay out only while the score actor reports the ATM as not yet broken.
-      if (!car || !scoreEvent || scoreEvent.Broken)
+      if (!car || !scoreActor || scoreActor.Broken)
       {
         return;
       }

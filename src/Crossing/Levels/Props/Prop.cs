@@ -32,12 +32,12 @@ namespace Crossing.Levels.Props
 		private float firstHitTime = float.MinValue;
 		private bool disappeared;
 
-		protected ScoreEventActor scoreEvent;
+		protected ScoreEventActor scoreActor;
 
 		protected virtual void Awake()
 		{
 			audio = GetComponentInChildren<AudioSource>();
-			scoreEvent = GetComponentInChildren<ScoreEventActor>();
+			scoreActor = GetComponentInChildren<ScoreEventActor>();
 			lifeTime = 0;
 		}
 

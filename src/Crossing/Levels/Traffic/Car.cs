@@ -281,9 +281,6 @@ namespace Crossing.Levels.Traffic
 					string hitLine = HitLines[UnityEngine.Random.Range(0, HitLines.Length)];
 					Speak(hitLine);
 				}
-			} else
-			{
-				PlayerCar playerCar = collision.gameObject.GetComponentInParent<PlayerCar>();
 			}
 
 			OnCollision.Invoke(collision);
@@ -426,8 +423,8 @@ namespace Crossing.Levels.Traffic
 				
 			if (ExplodeLines.Length > 0)
 			{
-				string getawayLine = ExplodeLines[UnityEngine.Random.Range(0, ExplodeLines.Length)];
-				Speak(getawayLine, true);
+				string explodeLine = ExplodeLines[UnityEngine.Random.Range(0, ExplodeLines.Length)];
+				Speak(explodeLine, true);
 			}
 
 			OnBeginExploding.Invoke();
@@ -546,9 +543,9 @@ namespace Crossing.Levels.Traffic
 			if (this.Attachments.ContainsKey(slot))
 				yield break;
 			
-			GameObject instance = (GameObject)GameObject.Instantiate(attachment.gameObject,
-			                                                         position.transform.position,
-			                                                         position.transform.rotation);
+			GameObject instance = GameObject.Instantiate(attachment.gameObject,
+			                                             position.transform.position,
+			                                             position.transform.rotation);
 			// The attachment is placed next to the car, not under it, and is held on only by its
 			// joint.
 			instance.transform.SetParent(this.transform.parent, true);

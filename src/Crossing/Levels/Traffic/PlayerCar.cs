@@ -96,8 +96,8 @@ namespace Crossing.Levels.Traffic {
             base.Start();
 
             if (LevelConfigurator.Instance) {
-                foreach (var as_ in LevelConfigurator.Instance.Attachments) {
-                    CreateAttachment(as_.Key, as_.Value);
+                foreach (var pair in LevelConfigurator.Instance.Attachments) {
+                    CreateAttachment(pair.Key, pair.Value);
                 }
             }
 
@@ -188,39 +188,39 @@ namespace Crossing.Levels.Traffic {
 
                 // In local space the normal's z and x give pitch and roll error; asin turns them
                 // into degrees.
-                Vector3 srm = transform.InverseTransformDirection(normal);
+                Vector3 localNormal = transform.InverseTransformDirection(normal);
 
-                float ra = Mathf.Asin(srm.z) * Mathf.Rad2Deg;
+                float pitch = Mathf.Asin(localNormal.z) * Mathf.Rad2Deg;
 
                 // Errors under MinBalanceOffset degrees count as zero, giving a dead zone so a
                 // nearly level car is not nudged.
-                if (Mathf.Abs(ra) < MinBalanceOffset) {
-                    ra = 0f;
+                if (Mathf.Abs(pitch) < MinBalanceOffset) {
+                    pitch = 0f;
                 }
 
-                float rr = -Mathf.Asin(srm.x) * Mathf.Rad2Deg;
+                float roll = -Mathf.Asin(localNormal.x) * Mathf.Rad2Deg;
 
-                if (Mathf.Abs(rr) < MinBalanceOffset) {
-                    rr = 0f;
+                if (Mathf.Abs(roll) < MinBalanceOffset) {
+                    roll = 0f;
                 }
 
-                float t = ra * MaxBalanceTorquePerDegree;
+                float pitchTorque = pitch * MaxBalanceTorquePerDegree;
 
                 // asin returns NaN when its argument falls outside [-1, 1], and a NaN torque would
                 // corrupt the rigidbody.
-                if (float.IsNaN(t)) {
-                    t = 0f;
+                if (float.IsNaN(pitchTorque)) {
+                    pitchTorque = 0f;
                 }
 
-                float tr = rr * MaxBalanceTorquePerDegree;
+                float rollTorque = roll * MaxBalanceTorquePerDegree;
 
-                if (float.IsNaN(tr)) {
-                    tr = 0f;
+                if (float.IsNaN(rollTorque)) {
+                    rollTorque = 0f;
                 }
 
                 // VelocityChange ignores mass, so every degree of error adds
                 // MaxBalanceTorquePerDegree of angular velocity on each call.
-                Rigidbody.AddRelativeTorque(t, 0f, tr, ForceMode.VelocityChange);
+                Rigidbody.AddRelativeTorque(pitchTorque, 0f, rollTorque, ForceMode.VelocityChange);
             }
         }
 

@@ -23,15 +23,15 @@ namespace Crossing.Levels.Traffic {
             Vector3 dir = Vector3.zero;
 
             if (PlayerCar.Instance) {
-                Vector3 vector = PlayerCar.Instance.CarController.COM.position - CarController.COM.position;
-                float magnitude = vector.magnitude;
+                Vector3 toPlayer = PlayerCar.Instance.CarController.COM.position - CarController.COM.position;
+                float distance = toPlayer.magnitude;
 
-                dir = vector.normalized;
+                dir = toPlayer.normalized;
 
-                if (magnitude < MaxPlayerVisionDistance) {
+                if (distance < MaxPlayerVisionDistance) {
                     Ray ray = new Ray(CarController.COM.position, dir);
 
-                    if (!Physics.Raycast(ray, magnitude, PlayerVisionBlockLayers)) {
+                    if (!Physics.Raycast(ray, distance, PlayerVisionBlockLayers)) {
                         canSeePlayer = true;
                     }
                 }

@@ -90,22 +90,22 @@ namespace Crossing.Levels.Traffic
 
             TrafficSpline nearestSpline = Splines[0];
 
-            float maxSquareDistance = float.MaxValue;
+            float nearestSquareDistance = float.MaxValue;
 
             foreach (var spline in Splines)
             {
                 var dist = SquareDistanceFromSpline(position, spline);
 
-                if (dist < maxSquareDistance)
+                if (dist < nearestSquareDistance)
                 {
                     nearestSpline = spline;
-                    maxSquareDistance = dist;
+                    nearestSquareDistance = dist;
                 }
             }
 
             // The nearest spline is picked by control points, but the point returned below is the
             // nearest point on that spline's curve.
-            if (maxSquareDistance > maxDistance * maxDistance)
+            if (nearestSquareDistance > maxDistance * maxDistance)
                 return null;
 
             var localPosition = nearestSpline.Spline.transform.InverseTransformPoint(position);
@@ -116,9 +116,7 @@ namespace Crossing.Levels.Traffic
             splinePoint = nearestSpline.Spline.transform.TransformPoint(splinePos);
 
             var splineDir = nearestSpline.Spline.GetTangentFast(splineTF);
-            var splineWorldDir = nearestSpline.Spline.transform.TransformDirection(splineDir);
-
-            splineDirection = splineWorldDir;
+            splineDirection = nearestSpline.Spline.transform.TransformDirection(splineDir);
 
             return nearestSpline;
         }

@@ -46,9 +46,9 @@ namespace Crossing.Levels.Traffic
 			if(colliders.Length > 0)
 			{
 				targets.Clear();
-				foreach(var timeoutCol in colliders)
+				foreach(var collider in colliders)
 				{
-					var car = timeoutCol.GetComponentInParent<Car>();
+					var car = collider.GetComponentInParent<Car>();
 					if(!car || car.Exploded || car.Exploding)
 						continue;
 
@@ -70,10 +70,10 @@ namespace Crossing.Levels.Traffic
 
 		void LateUpdate()
 		{
-			var resetTarget = true;
+			var keepTarget = true;
 			if(!this.Target)
 			{
-				resetTarget = false;
+				keepTarget = false;
 			}
 
 			if(this.Target)
@@ -82,11 +82,11 @@ namespace Crossing.Levels.Traffic
 				var dist = diff.sqrMagnitude;
 				if(dist > this.TargetMaxRange * this.TargetMaxRange || dist < this.TargetMinRange * this.TargetMinRange || this.Target.Exploded || this.Target.Exploding || !targetMeshRenderer.isVisible)
 				{
-					resetTarget = false;
+					keepTarget = false;
 				}
 			}
 
-			if(!resetTarget)
+			if(!keepTarget)
 			{
 				this.FindTarget();
 				desiredTurretAngle = 0;
@@ -96,12 +96,12 @@ namespace Crossing.Levels.Traffic
 
 			if(this.Target)
 			{
-				if(resetTarget)
+				if(keepTarget)
 				{
-					var playerRelative = car.CarController.chassis.transform.InverseTransformPoint(this.Target.CarController.COM.position);
+					var targetRelative = car.CarController.chassis.transform.InverseTransformPoint(this.Target.CarController.COM.position);
 
-					var localDir = (playerRelative - this.Turret.localPosition).normalized;
-					this.desiredTurretAngle = Mathf.Atan2(playerRelative.x, playerRelative.z) * Mathf.Rad2Deg;
+					var localDir = (targetRelative - this.Turret.localPosition).normalized;
+					this.desiredTurretAngle = Mathf.Atan2(targetRelative.x, targetRelative.z) * Mathf.Rad2Deg;
 					this.desiredTurretAngle = Mathf.Clamp(this.desiredTurretAngle, -this.TurretLimit, this.TurretLimit);
 						
 					this.desiredBarrelAngle = Mathf.Asin(localDir.y) * Mathf.Rad2Deg;

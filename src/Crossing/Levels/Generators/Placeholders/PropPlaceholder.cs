@@ -32,15 +32,15 @@ namespace Crossing.Levels.Generators.Placeholders
         public override void Setup()
         {
             // Move the source object into place, copy it, then restore its transform.
-            Vector3 localPosition = Prefab.transform.position;
-            Quaternion localRotation = Prefab.transform.rotation;
-            Vector3 localScale = Prefab.transform.localScale;
+            Vector3 oldPosition = Prefab.transform.position;
+            Quaternion oldRotation = Prefab.transform.rotation;
+            Vector3 oldScale = Prefab.transform.localScale;
 
             Prefab.transform.position = module.transform.TransformPoint(Position);
             Prefab.transform.rotation = module.transform.rotation * Rotation;
             Prefab.transform.localScale = LocalScale;
 
-            instance = Object.Instantiate(Prefab.gameObject) as GameObject;
+            instance = Object.Instantiate(Prefab.gameObject);
 
             // Setup instance.
             instance.name = Prefab.name;
@@ -48,9 +48,9 @@ namespace Crossing.Levels.Generators.Placeholders
 
             // Restores the source object so later copies and other users still see its original
             // transform.
-            Prefab.transform.position = localPosition;
-            Prefab.transform.rotation = localRotation;
-            Prefab.transform.localScale = localScale;
+            Prefab.transform.position = oldPosition;
+            Prefab.transform.rotation = oldRotation;
+            Prefab.transform.localScale = oldScale;
         }
     }
 }
